@@ -1,0 +1,54 @@
+/*
+ * Keeps one persistent spawner that creates a gift popup per received gift, sets its sender,
+ * picture and count, and shows each one after a growing delay.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class GiftNotification : MonoBehaviour
+{
+	public static GiftNotification Instance;
+
+	public GameObject GiftPopup;
+
+	int count = 0;
+	/// <summary>
+	/// The first instance is kept across scenes and any later duplicate destroys itself.
+	/// </summary>
+	void Awake(){
+		if (Instance == null) {
+			Instance = this;
+			DontDestroyOnLoad (gameObject);
+		} else {
+			Destroy (gameObject);
+		}
+
+    }
+
+	public void ShowGiftNotif(string name,Sprite image,int giftCount){
+      count++;
+		GiftPopup obj = Instantiate (GiftPopup).GetComponent<GiftPopup> ();
+		obj.transform.SetParent (Instance.transform);
+		obj.transform.localScale = new Vector3 (0.5f, 0.5f, 1);
+		obj.transform.localPosition = Vector3.zero;
+		obj.transform.localEulerAngles = Vector3.zero;
+		obj.userName.text = name;
+		obj.userPic.sprite = image;
+		obj.giftStar.text = giftCount + string.Empty;
+
+		StartCoroutine (EnableGiftPopup (obj.gameObject));
+	}
+
+	IEnumerator EnableGiftPopup (GameObject go)
+	{		
+		// count grows with every call and is never reset, so the nth popup waits n×3 seconds. For
+		// example, the third call waits 9 seconds.
+		yield return new WaitForSeconds (count * 3);
+		FBActionHandler.FireFBEvent (FB_EVENTS.GIFT_RECEIVE_SUCCESS);
+		if (go) {
+			go.SetActive (true);
+		}
+	}
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class IncentiveWheelPart : MonoBehaviour {
+  public float value;
+  public Color color;
+  public SpriteRenderer sprite;
+}

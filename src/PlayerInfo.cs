@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class PlayerInfo : MonoBehaviour {
+
+	public GameObject locker;
+	public GameObject meshObject;
+	public bool isCharacter;
+	public Color destroyColor;
+
+	// Methods
+	// * * * * * * * * * * * * * * * * * * * * * * * * * * * * * *
+	public void Select ()
+	{
+		PurchaseManager.Insatnce.Select(this);
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SpriteRendererQueue : MonoBehaviour {
+    public int renderQueue;
+	void Start () {
+        GetComponent<SpriteRenderer>().material.renderQueue = renderQueue;
+	}
+	
+	void Update () {
+        GetComponent<SpriteRenderer>().material.renderQueue = renderQueue;
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace com.ralvetro.services.AdManager
+{
+    public sealed class AdPriorities : MonoBehaviour
+    {
+        [SerializeField]
+        private AdPriority android;
+        [SerializeField]
+        private AdPriority ios;
+
+        static List<AdNetworkName> _allNetworkNames = new List<AdNetworkName>();
+        static bool _init = false;
+
+        public AdNetworkName[] GetNetworkNamesByAdType(AdType type)
+        {
+            return android.GetNetworksByAdType(type);
+        }
+
+        public AdPriority GetAdPriority()
+        {
+            return android;
+        }
+
+        public List<AdNetworkName> GetAllAdNetworkNames()
+        {
+            return android.GetAllNetworks();
+        }
+
+        public bool IsNetworkNameAvailable(AdNetworkName adNetworkName)
+        {
+            List<AdNetworkName> networkNames = GetAllAdNetworkNames();
+
+            for (int i = 0; i < networkNames.Count; i++)
+            {
+                if (networkNames[i].Equals(adNetworkName))
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+    }
+}

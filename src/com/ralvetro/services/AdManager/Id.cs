@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace com.ralvetro.services.AdManager
+{
+    [System.Serializable]
+    public class Id
+    {
+        [SerializeField]private string androidId;
+        [SerializeField]private string iOSId;
+
+        public void SetAndroidId(string id)
+        {
+            androidId = id;
+        }
+        public string GetAndroidId()
+        {
+            return androidId;
+        }
+
+        public void SetiOSId(string id)
+        {
+            iOSId = id;
+        }
+        public string GetiOSId()
+        {
+            return iOSId;
+        }
+
+        public string GetPlatformBasedId()
+        {
+            return androidId;
+        }
+    }
+}
