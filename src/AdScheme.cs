@@ -71,7 +71,7 @@ public class AdScheme : MonoBehaviour
     /// </summary>
     void Start()
     {
-        // Only offer-wall completions trigger a reaction here.
+        // Only incentive-bonus video completions trigger a reaction here.
         com.ralvetro.services.AdManager.AdManager.OnWatchedEntireVideo += OnWatchedEntireVideo;
         // The counters are static, so they are zeroed here to start pacing fresh for this
         // instance.
@@ -110,8 +110,8 @@ public class AdScheme : MonoBehaviour
     /// <param name="CURRENT_TYPE">Current type.</param>
     void OnWatchedEntireVideo(bool isFinished, VideoType CURRENT_TYPE)
     {
-        // isFinished is not checked; any offer-wall callback triggers the celebration.
-        if (CURRENT_TYPE == VideoType.OFFER_WALL)
+        // isFinished is not checked; any incentive-bonus video callback triggers the celebration.
+        if (CURRENT_TYPE == VideoType.INCENTIVE_BONUS)
         {
             IncentiveService.Instance.DoCelebration();
         }

@@ -63,6 +63,9 @@ public class ContextMenu : MonoBehaviour {
   }
 
   public void CheckLike () {
+    if (PlayerPrefs.GetInt ("incentive_service_is_liked") == 1 && MoreMenuSlider.instance) {
+      MoreMenuSlider.instance.facebookLikeGO.SetActive (false);
+    }
   }
 
   public void SetFlagToLikeButton () {

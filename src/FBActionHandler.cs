@@ -8,7 +8,7 @@ using Facebook.Unity;
 using Facebook.MiniJSON;
 using System.Linq;
 using FBIntegration;
-using Notification;
+using static Notification;
 using UnityEngine.Analytics;
 
 public class FBActionHandler : MonoBehaviour
@@ -111,7 +111,7 @@ public class FBActionHandler : MonoBehaviour
 	{
 		if(result.Error == null)
 		{
-			var dict = Util.DeserializeJSONRequest (result.RawResult);
+			var dict = FBIntegration.Util.DeserializeJSONRequest (result.RawResult);
 			var resultData = dict ["data"] as List<object>;
 			for (int i=0;i<resultData.Count;i++)
 			{
@@ -141,7 +141,7 @@ public class FBActionHandler : MonoBehaviour
 								starCount=25;
 							}
 							FB.API(objectID, HttpMethod.DELETE, delegate(IGraphResult myGraphresult) {
-								FB.API(Util.GetPictureURL(fromID.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
+								FB.API(FBIntegration.Util.GetPictureURL(fromID.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
 								{
 									if(pictureResult.Error != null)
 									{
@@ -326,7 +326,7 @@ public class FBActionHandler : MonoBehaviour
 			FBScrollViewList.transform.localPosition = new Vector3(requiredPos,FBScrollViewList.transform.localPosition.y,0);
 			#endregion
 
-			FB.API(Util.GetPictureURL(userid.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
+			FB.API(FBIntegration.Util.GetPictureURL(userid.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
 			{
 				if(pictureResult.Error != null)
 				{
@@ -395,7 +395,7 @@ public class FBActionHandler : MonoBehaviour
 				
 				FBScrollViewList.transform.localPosition = new Vector3(requiredPos,FBScrollViewList.transform.localPosition.y,0);
 			}
-			FB.API(Util.GetPictureURL(userid.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
+			FB.API(FBIntegration.Util.GetPictureURL(userid.ToString(), 128, 128), HttpMethod.GET, delegate(IGraphResult pictureResult)
 			{
 				if(pictureResult.Error != null)
 				{

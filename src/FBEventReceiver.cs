@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Linq;
-using Notification;
+using static Notification;
 
 public class FBEventReceiver : MonoBehaviour {
 

@@ -1,5 +1,5 @@
 using System;
-using Notification;
+using static Notification;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.Analytics;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.ralvetro.services.AdManager;
-using DG.Tweening;
 using Soomla.Store;
 
 public class IncentiveWheelPage : MonoBehaviour {

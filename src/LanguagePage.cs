@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using com.adjust.sdk;
 using ExtensionMethods;
 using System.Collections;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Notification;
+using static Notification;
 
 public class RateApp : MonoBehaviour {
 	public const string REVIEW_KEY = "reviewKey";

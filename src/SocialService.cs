@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Facebook.Unity;
-using Notification;
+using static Notification;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
 using Services.API;

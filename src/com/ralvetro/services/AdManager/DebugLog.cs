@@ -19,6 +19,7 @@ namespace com.ralvetro.services.AdManager
         {
             if (AdManager.debugMode)
             {
+                Debug.Log(adsManager + adsNetworkName + " " + adType + " : " + logMsg);
             }
         }
 
@@ -26,6 +27,7 @@ namespace com.ralvetro.services.AdManager
         {
             if (AdManager.debugMode)
             {
+                Debug.Log(adsManager + logMsg);
             }
         }
     }

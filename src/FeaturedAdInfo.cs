@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public struct FeaturedAdInfo
+{
+    public Texture2D texture;
+    public bool isBroken;
+}

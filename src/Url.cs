@@ -1,0 +1,5 @@
+public struct Url
+{
+    public string android;
+    public string ios;
+}

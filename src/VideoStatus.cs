@@ -1,0 +1,6 @@
+public enum VideoStatus
+{
+	NONE,
+	TO_PLAY,
+	COMPLETE
+}

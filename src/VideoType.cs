@@ -1,0 +1,6 @@
+public enum VideoType
+{
+	NONE,
+	INCENTIVE_BONUS,
+	REVIVAL_OFFER
+}

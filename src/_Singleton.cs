@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class _Singleton<T> where T : MonoBehaviour
+{
+    private static T _instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = Object.FindObjectOfType<T>();
+                if (_instance == null)
+                {
+                    _instance = new GameObject(typeof(T).Name).AddComponent<T>();
+                }
+            }
+            return _instance;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.ralvetro.services.AdManager
+{
+    public enum AdNetworkName
+    {
+        AdMob,
+        Applovin
+    }
+}

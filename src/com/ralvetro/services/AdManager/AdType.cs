@@ -1,0 +1,10 @@
+namespace com.ralvetro.services.AdManager
+{
+    public enum AdType
+    {
+        None,
+        Banner,
+        Interstitial,
+        RewardVideo
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: Unity Analytics prints each custom event.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+    public static class Analytics
+    {
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        {
+            string data = eventData == null ? "" : string.Join(",", eventData.Select(p => p.Key + "=" + p.Value));
+            Console.WriteLine("[analytics] " + customEventName + " {" + data + "}");
+        }
+    }
+}
