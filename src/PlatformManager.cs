@@ -44,7 +44,7 @@ public class PlatformManager : MonoBehaviour {
 
 	public float boostRatio = 0.08f;
 
-	public float obstacleRatio = 0.08f;
+	public float obstacleRatio = 0.05f;
 
 	class Row {
 		public int index;
@@ -60,6 +60,8 @@ public class PlatformManager : MonoBehaviour {
 	Vector3 origin;
 
 	Vector3 size;
+
+	Transform obstacleHolder;
 
 	int nextIndex = 1;
 
@@ -89,6 +91,8 @@ public class PlatformManager : MonoBehaviour {
 	void Start() {
 		origin = initialPlatform.transform.position;
 		size = initialPlatform.transform.localScale;
+		obstacleHolder = new GameObject("Obstacles").transform;
+		obstacleHolder.parent = transform;
 		Row row = new Row();
 		row.platform = initialPlatform.GetComponent<Platform>();
 		row.platform.isShown = true;
@@ -203,11 +207,13 @@ public class PlatformManager : MonoBehaviour {
 		if(index >= 10 && Random.value < obstacleRatio && !rows.Exists(r => r.obstacle != null)) {
 			Row first = rows.Find(r => r.index == index - 4);
 			if(first != null) {
-				first.obstacle = ObjectPool.Get.Object(obstaclePrefab, transform, pool);
+				// FallingObstacle starts 25 above its parent: the holder stands at the row's top.
+				obstacleHolder.position = new Vector3(0f, top, 0f);
+				first.obstacle = ObjectPool.Get.Object(obstaclePrefab, obstacleHolder, pool);
 				FallingObstacle obstacle = first.obstacle.GetComponent<FallingObstacle>();
 				obstacle.firstPlatform = first.platform;
 				obstacle.spawnedPlatform = row.platform;
-				obstacle.initialPosition = transform.InverseTransformPoint(new Vector3(row.left + width / 2f, top + obstaclePrefab.transform.localScale.y / 2f, z));
+				obstacle.initialPosition = obstacleHolder.InverseTransformPoint(new Vector3(row.left + width / 2f, top + obstaclePrefab.transform.localScale.y / 2f, z));
 				first.obstacle.SetActive(true);
 			}
 		}
