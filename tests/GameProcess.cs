@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Starts the program as its README says, on a data folder of its own, and drives it by its commands.
+public sealed class GameProcess : IDisposable {
+  public readonly string DataPath;
+  readonly Process process;
+  readonly StringBuilder errors = new StringBuilder();
+
+  public GameProcess (string dataPath = null, bool offline = false) {
+    DataPath = dataPath ?? NewDataPath();
+    var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
+      RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+      UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
+    };
+    info.Environment["UNITY_PERSISTENT_DATA_PATH"] = DataPath;
+    info.Environment["STUBS_OFFLINE"] = offline ? "1" : "0";
+    info.Environment.Remove("UNITY_WWW_BASE");
+    process = Process.Start(info);
+    process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
+    process.BeginErrorReadLine();
+  }
+
+  public static string NewDataPath () {
+    string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    Directory.CreateDirectory(path);
+    return path;
+  }
+
+  // Runs the commands and returns all that the program printed meanwhile.
+  public string Do (params string[] commands) {
+    foreach (string c in commands) process.StandardInput.WriteLine(c);
+    process.StandardInput.WriteLine("sync");
+    process.StandardInput.Flush();
+    var output = new StringBuilder();
+    string line;
+    while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: sync")
+      output.AppendLine(line);
+    return output.ToString();
+  }
+
+  public string Errors { get { lock (errors) return errors.ToString(); } }
+
+  // The text of the screen's Text whose path ends with the name, as `show` prints it.
+  public string Text (string pathEnd) {
+    Match m = Regex.Match(Do("show"), "^(?:.*/)?" + Regex.Escape(pathEnd) + ": (.*)$", RegexOptions.Multiline);
+    return m.Success ? m.Groups[1].Value : null;
+  }
+
+  public int Balance () {
+    return int.Parse(Text("UIRubyBalance"));
+  }
+
+  public void Dispose () {
+    try {
+      process.StandardInput.WriteLine("quit");
+      process.StandardInput.Close();
+      if (!process.WaitForExit(10000)) process.Kill();
+    } catch (Exception) { }
+    Assert.DoesNotContain("Exception", Errors);
+  }
+
+  // The saved preferences, as the engine keeps them between runs (read and written by test code).
+  public static Dictionary<string, JsonElement> ReadPrefs (string dataPath) {
+    string file = Path.Combine(dataPath, "playerprefs.json");
+    return File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)) : new Dictionary<string, JsonElement>();
+  }
+}
