@@ -66,9 +66,13 @@ public sealed class GameProcess : IDisposable {
     Assert.DoesNotContain("Exception", Errors);
   }
 
-  // The saved preferences, as the engine keeps them between runs (read and written by test code).
-  public static Dictionary<string, JsonElement> ReadPrefs (string dataPath) {
+  // Writes saved preferences before a start, as earlier runs of the game would have left them.
+  public static void WritePrefs (string dataPath, Dictionary<string, int> ints, Dictionary<string, string> strings = null) {
     string file = Path.Combine(dataPath, "playerprefs.json");
-    return File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(file)) : new Dictionary<string, JsonElement>();
+    var prefs = File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, JsonElement>>>(File.ReadAllText(file))
+      : new Dictionary<string, Dictionary<string, JsonElement>> { ["Ints"] = new(), ["Floats"] = new(), ["Strings"] = new() };
+    foreach (var kv in ints) prefs["Ints"][kv.Key] = JsonSerializer.SerializeToElement(kv.Value);
+    if (strings != null) foreach (var kv in strings) prefs["Strings"][kv.Key] = JsonSerializer.SerializeToElement(kv.Value);
+    File.WriteAllText(file, JsonSerializer.Serialize(prefs));
   }
 }
