@@ -76,6 +76,7 @@ public static class Commands {
   static object Convert (string arg, Type type) {
     if (type == typeof(GameObject)) return Find(arg) ?? throw new ArgumentException("no active object " + arg);
     if (type.IsEnum) return Enum.Parse(type, arg, true);
+    if (type == typeof(UnityEngine.EventSystems.PointerEventData)) return new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
     return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
   }
 

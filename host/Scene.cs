@@ -333,6 +333,7 @@ public static class Scene {
     var chars = new GameObject[14];
     for (int i = 0; i < chars.Length; i++) {
       Transform item = Ui("char" + (i + 1), snap.scrollPanel);
+      item.localPosition = new Vector3(200f * i, 0f, 0f); // as ScrollRectSnap (ExecuteInEditMode) laid them out in the editor
       PlayerInfo info = Add<PlayerInfo>(item.gameObject);
       info.locker = Ui("Locker", item).gameObject;
       Label("Price", info.locker.transform, "100");

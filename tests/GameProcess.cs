@@ -54,7 +54,7 @@ public sealed class GameProcess : IDisposable {
   }
 
   public int Balance () {
-    return int.Parse(Text("UIRubyBalance"));
+    return int.Parse(Text("BalanceInfo/RubyBalance"));
   }
 
   public void Dispose () {

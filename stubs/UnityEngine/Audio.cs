@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AudioSource (prints the sound it plays) and Animator (no animation clips).
+// Stand-in for the Unity engine: AudioSource (prints the sound it plays) and Animator (no animation clips; prints each trigger it plays).
 using System;
 
 namespace UnityEngine
@@ -19,6 +19,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        public void SetTrigger(string name) { }
+        public void SetTrigger(string name)
+        {
+            if (enabled && gameObject.activeInHierarchy) Console.WriteLine("[animation] " + gameObject.name + " " + name);
+        }
     }
 }
