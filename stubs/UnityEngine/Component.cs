@@ -41,7 +41,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-		public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
 		public void StopAllCoroutines() => Coroutines.StopAll(this);
 		public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, 0);
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
