@@ -63,7 +63,7 @@ public class ContextMenu : MonoBehaviour {
   }
 
   public void CheckLike () {
-    if (PlayerPrefs.GetInt ("incentive_service_is_liked") == 1 && MoreMenuSlider.instance) {
+    if (PlayerPrefs.GetInt ("incentive_service_is_liked") == 1) {
       MoreMenuSlider.instance.facebookLikeGO.SetActive (false);
     }
   }
