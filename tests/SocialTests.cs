@@ -178,6 +178,8 @@ public class SocialMoreGamesTests {
         Assert.Equal(3, SocialHelp.All(later, "Grid/GamesCell(Clone)").Length);
         Assert.Equal(2, Regex.Matches(later, @"open URL https://play.example/store/apps/details\?id=com.example.blockhopper").Count);
       }
+      Assert.True(File.Exists(Path.Combine(data, "_MoreGames/games.json")));
+      Assert.All(new[] { "game1", "game2", "game3" }, g => Assert.True(File.Exists(Path.Combine(data, "_MoreGames/_ActiveDir", g + ".png"))));
       string images = Path.Combine(data, "Pelravel/HouseAd/HouseAd/DownloadedImages");
       Assert.Equal(new[] { "com.example.blockhopper.png", "com.example.blockhopper_featured.png", "com.example.tilerunner.png" },
         Directory.GetFiles(images).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
