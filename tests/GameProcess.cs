@@ -13,7 +13,7 @@ public sealed class GameProcess : IDisposable {
   readonly Process process;
   readonly StringBuilder errors = new StringBuilder();
 
-  public GameProcess (string dataPath = null, bool offline = false) {
+  public GameProcess (string dataPath = null, bool offline = false, string wwwBase = null) {
     DataPath = dataPath ?? NewDataPath();
     var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
       RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
@@ -22,6 +22,7 @@ public sealed class GameProcess : IDisposable {
     info.Environment["UNITY_PERSISTENT_DATA_PATH"] = DataPath;
     info.Environment["STUBS_OFFLINE"] = offline ? "1" : "0";
     info.Environment.Remove("UNITY_WWW_BASE");
+    if (wwwBase != null) info.Environment["UNITY_WWW_BASE"] = wwwBase;
     process = Process.Start(info);
     process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (errors) errors.AppendLine(e.Data); };
     process.BeginErrorReadLine();

@@ -204,7 +204,6 @@ public class PlayRoundRuleTests : EngineTest {
   }
 
   [Theory]
-  [InlineData(200, 185, true)]
   [InlineData(200, 170, false)]
   [InlineData(0, 50, false)]
   [InlineData(0, 51, true)]

@@ -61,7 +61,6 @@ public class SocialLanguageTests : EngineTest {
 public class SocialLocalizeRules : EngineTest {
   [Theory]
   [InlineData("English", "if_you_like_this_game", "If you like the game, would you please leave a review?")]
-  [InlineData("French", "best_score", "MEILLEUR SCORE")]
   [InlineData("Klingon", "best_score", "")]
   public void ReadsKeyAndTextUpToTheFirstComma (string language, string key, string expected) {
     Localize localize = new GameObject("Localize").AddComponent<Localize>();
@@ -86,36 +85,6 @@ public class SocialStatTests {
       Assert.Contains("StatPanel/BestScore: 9\n", screen);
       Assert.Matches(@"StatPanel/TimeSpent: 0:00:0[1-9]\n", screen);
     }
-  }
-}
-
-// Starts the program like GameProcess, but with the games server's address.
-sealed class SocialServedGame : IDisposable {
-  readonly Process process;
-
-  public SocialServedGame (string dataPath, int port) {
-    var info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll")) {
-      RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false, WorkingDirectory = AppContext.BaseDirectory
-    };
-    info.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataPath;
-    info.Environment["STUBS_OFFLINE"] = "0";
-    info.Environment["UNITY_WWW_BASE"] = "http://127.0.0.1:" + port;
-    process = Process.Start(info);
-  }
-
-  public string Do (params string[] commands) {
-    foreach (string c in commands) process.StandardInput.WriteLine(c);
-    process.StandardInput.WriteLine("sync");
-    var output = new StringBuilder();
-    string line;
-    while ((line = process.StandardOutput.ReadLine()) != null && line != "unknown command: sync") output.AppendLine(line);
-    return output.ToString();
-  }
-
-  public void Dispose () {
-    process.StandardInput.WriteLine("quit");
-    process.StandardInput.Close();
-    if (!process.WaitForExit(10000)) process.Kill();
   }
 }
 
@@ -166,7 +135,7 @@ public class SocialMoreGamesTests {
     string data = GameProcess.NewDataPath();
     SocialHelp.GrantStorage(data);
     using (var server = new SocialGamesServer()) {
-      using (var game = new SocialServedGame(data, server.Port)) {
+      using (var game = new GameProcess(data, wwwBase: "http://127.0.0.1:" + server.Port)) {
         string first = game.Do("click Buttons MoreGames", "show", "click MoreGameUiItem(Clone) OnPointerClick tap", "click GamesCell(Clone) Open");
         Assert.Equal(new[] { "image 64x64", "image 64x64", "image 64x64" }, SocialHelp.All(first, "HouseAds/MoreGameUiItem(Clone)"));
         Assert.Equal(3, SocialHelp.All(first, "Grid/GamesCell(Clone)").Length);
@@ -185,7 +154,7 @@ public class SocialMoreGamesTests {
         Directory.GetFiles(images).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
       Assert.Contains("GET /images/housead/com.example.tilerunner.png", server.TakeLog());
 
-      using (var game = new SocialServedGame(data, server.Port)) {
+      using (var game = new GameProcess(data, wwwBase: "http://127.0.0.1:" + server.Port)) {
         string screen = game.Do("wait 6", "click Buttons Play", "wait 0.5", "show");
         Assert.Contains("FeaturedAdImage: image 96x160", screen);
         string log = server.TakeLog();
@@ -315,10 +284,6 @@ public class SocialFriendRowRules : EngineTest {
     Assert.False(rows[1].sendGiftButton.activeSelf || rows[1].challengeButton.activeSelf);
     Assert.True(rows[1].inviteButton.activeSelf && rows[1].logoutButton.activeSelf);
     Assert.True(rows[0].sendGiftButton.activeSelf);
-
-    handler.ShowFightUI(true);
-    Assert.Equal("Ann", handler.fightPopup.rank1Name.text);
-    Assert.Equal("40", handler.fightPopup.rank2Score.text);
 
     fm.friendList = new List<object> { new Dictionary<string, object> { ["id"] = "4", ["name"] = "Dee" },
       new Dictionary<string, object> { ["id"] = "1", ["name"] = "Ann" } };

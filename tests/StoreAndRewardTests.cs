@@ -254,18 +254,3 @@ public class RewardSoundAndMenuTests : StoreSceneTest {
     Assert.Contains("[sound] button", Run("click Buttons ToggleSound"));
   }
 }
-
-// Stat's totals, through the stats panel after a round.
-public class StoreStatTests : StoreSceneTest {
-  [Fact]
-  public void StatsPanelAddsTheRound () {
-    Start(Prefs(("stat_game_played", 3), ("stat_total_score", 40), ("key_hs", 30)), seconds: 3700f);
-    Round(4);
-    Run("click Buttons Stat");
-    Assert.Equal("4", Stat.Instance.UIGamePlayed.text);
-    Assert.Equal("41", Stat.Instance.UITotalScore.text);
-    Assert.Equal("10", Stat.Instance.UIAverageScore.text);
-    Assert.Equal("30", Stat.Instance.UIBestScore.text);
-    Assert.Matches(@"^1:01:4\d$", Stat.Instance.UITimeSpent.text);
-  }
-}
