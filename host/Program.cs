@@ -89,7 +89,7 @@ public static class Commands {
     var sb = new StringBuilder();
     foreach (Text t in EngineHost.FindAll<Text>()) if (t.enabled) sb.Append(Path(t.transform) + ": " + t.text + "\n");
     foreach (RawImage r in EngineHost.FindAll<RawImage>())
-      sb.Append(Path(r.transform) + ": image " + (r.texture == null ? "none" : r.texture.width + "x" + r.texture.height) + "\n");
+      if (r.enabled) sb.Append(Path(r.transform) + ": image " + (r.texture == null ? "none" : r.texture.width + "x" + r.texture.height) + "\n");
     if (Player.Instance != null) sb.Append("player: " + V(Player.Instance.transform.position) + (Player.Instance.isFallen ? " fallen" : "") + "\n");
     foreach (BoxCollider c in EngineHost.FindAll<BoxCollider>()) {
       if (!c.enabled) continue;

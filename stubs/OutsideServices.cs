@@ -1,4 +1,4 @@
-// Stand-in plumbing shared by the outside-service stand-ins: the STUBS_OFFLINE setting, callbacks that a
+// Stand-in for the device's network and callback timing, shared by the outside-service stand-ins: the STUBS_OFFLINE setting, callbacks that a
 // device delivers on a later frame, and a reset for EngineHost.Reset.
 using System;
 using System.Collections.Generic;

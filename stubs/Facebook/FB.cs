@@ -12,12 +12,10 @@ namespace Facebook.Unity
     {
         public static AccessToken CurrentAccessToken { get; internal set; }
 
-        public string UserId { get; private set; }
         public IEnumerable<string> Permissions { get; private set; }
 
-        internal AccessToken(string userId, IEnumerable<string> permissions)
+        internal AccessToken(IEnumerable<string> permissions)
         {
-            UserId = userId;
             Permissions = permissions.ToList();
         }
     }
@@ -69,7 +67,7 @@ namespace Facebook.Unity
             else
             {
                 var granted = (AccessToken.CurrentAccessToken?.Permissions ?? new string[0]).Union(permissions ?? new string[0]).ToList();
-                AccessToken.CurrentAccessToken = new AccessToken(Graph.Me, granted);
+                AccessToken.CurrentAccessToken = new AccessToken(granted);
                 Console.WriteLine("[facebook] logged in as " + Graph.Name(Graph.Me) + " (" + string.Join(", ", granted) + ")");
                 result = new FBResult(new Dictionary<string, object> {
                     ["user_id"] = Graph.Me, ["permissions"] = string.Join(",", granted), ["access_token"] = "EXAMPLE_TOKEN_" + Graph.Me });

@@ -4,7 +4,7 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { Bottom }
 
     public class AdSize
     {
@@ -30,11 +30,7 @@ namespace GoogleMobileAds.Api
         public string Message { get; set; }
     }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     // What every ad format shares: loading, and its events raised a frame later.
     public abstract class AdBase
@@ -111,7 +107,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.WriteLine("[ads] AdMob reward video shown");
             Opening();
-            OutsideServices.Later(() => OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 }));
+            OutsideServices.Later(() => OnAdRewarded?.Invoke(this, new Reward()));
             Closed();
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: AndroidJavaClass/AndroidJavaObject. A Java class is a loaded .NET type of
+// Stand-in for the Unity engine: AndroidJavaClass. A Java class is a loaded .NET type of
 // the same full name (the Android plugin stand-ins); CallStatic runs its public static method of that name.
 using System;
 using System.Linq;
@@ -6,11 +6,11 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaClass : IDisposable
     {
         readonly Type type;
 
-        public AndroidJavaObject(string className)
+        public AndroidJavaClass(string className)
         {
             type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
             if (type == null)
@@ -31,10 +31,5 @@ namespace UnityEngine
         }
 
         public void Dispose() { }
-    }
-
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className) { }
     }
 }

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static string persistentDataPath => EngineHost.PersistentDataPath;
 		public static SystemLanguage systemLanguage => SystemLanguage.English;
-		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static int targetFrameRate = -1;
 		public static void OpenURL(string url) => System.Console.WriteLine("[app] open URL " + url);
 		public static void Quit() => EngineHost.QuitRequested = true;

@@ -8,6 +8,5 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine("[log] " + message);
         public static void LogWarning(object message) => Console.WriteLine("[warning] " + message);
         public static void LogError(object message) => Console.WriteLine("[error] " + message);
-        public static void LogException(Exception exception) => Console.WriteLine("[error] " + exception);
     }
 }

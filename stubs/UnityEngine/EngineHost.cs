@@ -14,7 +14,6 @@ namespace UnityEngine
 		static int deferDepth;   // > 0 while the scene loader or Instantiate builds objects: messages wait
 		static int? pendingLoad;
 		static readonly List<Object> pendingDestroy = new List<Object>();
-		static readonly List<(Object obj, float at)> timedDestroy = new List<(Object, float)>();
 		static string dataPath;
 
 		public static bool QuitRequested { get; internal set; }
@@ -72,8 +71,6 @@ namespace UnityEngine
 				if (!mb.destroyed && mb.started && mb.enabled && mb.gameObject.activeInHierarchy) MessageSender.Send(mb, "Update");
 			Coroutines.Resume(false);
 			Coroutines.RunInvokes();
-			foreach (var d in timedDestroy.ToArray())
-				if (Time.time >= d.at) { timedDestroy.Remove(d); Destroy(d.obj, 0); }
 			Physics.Step();
 			if (FrameTick != null)
 				foreach (Action a in FrameTick.GetInvocationList())
@@ -111,7 +108,6 @@ namespace UnityEngine
 			}
 			objects.Clear();
 			pendingDestroy.Clear();
-			timedDestroy.Clear();
 			pendingLoad = null;
 			deferDepth = 0;
 			sceneLoader = null;
@@ -188,11 +184,9 @@ namespace UnityEngine
 		internal static void BeginDefer() => deferDepth++;
 		internal static void EndDefer() => deferDepth--;
 
-		internal static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj)
 		{
-			if (obj == null) return;
-			if (t > 0) timedDestroy.Add((obj, Time.time + t));
-			else if (!pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
+			if (obj != null && !pendingDestroy.Contains(obj)) pendingDestroy.Add(obj);
 		}
 
 		static void FlushDestroys()

@@ -21,8 +21,7 @@ namespace UnityEngine
 		public override int GetHashCode() => base.GetHashCode();
 		public override string ToString() => $"{name} ({GetType().FullName})";
 
-		public static void Destroy(Object obj) => EngineHost.Destroy(obj, 0);
-		public static void Destroy(Object obj, float t) => EngineHost.Destroy(obj, t);
+		public static void Destroy(Object obj) => EngineHost.Destroy(obj);
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			var go = obj as GameObject ?? (obj as Component)?.gameObject;

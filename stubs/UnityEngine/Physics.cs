@@ -32,8 +32,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 		public Transform transform => collider != null ? collider.transform : null;
 	}
 
@@ -101,7 +99,7 @@ namespace UnityEngine
 				if (Slab(origin, dir, min, max, out float t) && t <= maxDistance && t < best)
 				{
 					best = t;
-					hitInfo = new RaycastHit { collider = c, point = origin + dir * t, distance = t };
+					hitInfo = new RaycastHit { collider = c };
 				}
 			}
 			return hitInfo.collider != null;

@@ -53,6 +53,5 @@ namespace UnityEngine
         public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
         public static void DeleteKey(string key) { Remove(key); Write(); }
         public static void DeleteAll() { store = new Store(); Write(); }
-        public static void Save() { if (store != null) Write(); }
     }
 }
