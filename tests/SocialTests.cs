@@ -196,7 +196,9 @@ public class SocialFacebookTests {
 
   [Fact]
   public void LoginScoresGiftsRequestsFightAndLogout () {
-    using (var game = new GameProcess()) {
+    string data = GameProcess.NewDataPath();
+    GameProcess.WritePrefs(data, new Dictionary<string, int> { ["lastScore"] = 400 });
+    using (var game = new GameProcess(data)) {
       game.Do("click Buttons LoginToFB", "wait 6");
       Assert.Equal(50, Rubies(game));  // 25 for the first login, 25 from Bella's gift
       string screen = game.Do("show");
@@ -216,9 +218,13 @@ public class SocialFacebookTests {
       Assert.Contains("(send YOUR_GIFT_OBJECT_ID)", game.Do("click FBManager SendGift", "wait 3"));
       Assert.Equal(25, Rubies(game));
 
-      screen = game.Do("click FBActionHandler SendScore 400", "show");
+      // A revived round carries the saved 400 on; the menu after it sends the new best score.
+      ShareRounds.Round(game, "click Buttons WatchRevivalAd", taps: 2);
+      screen = game.Do("show");
       Assert.Equal("You", SocialHelp.All(screen, "FBScrollRow(Clone)/UserName")[0]);
-      Assert.Equal("SCORE    400", SocialHelp.All(screen, "FBScrollRow(Clone)/ScoreText")[0]);
+      string best = SocialHelp.All(screen, "BestScoreBG/BestScore")[0];
+      Assert.True(int.Parse(best) >= 400);
+      Assert.Equal("SCORE    " + best, SocialHelp.All(screen, "FBScrollRow(Clone)/ScoreText")[0]);
 
       screen = game.Do("click Buttons LogOutFromFB", "show");
       Assert.Contains("[facebook] logged out", screen);
