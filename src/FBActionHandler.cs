@@ -411,7 +411,7 @@ public class FBActionHandler : MonoBehaviour
 
 	public void Challenges()
 	{
-		FacebookManager.Instance.RequestChallenge(null,0);
+		FacebookManager.Instance.RequestChallenge(null,ScoreManager.highScore);
 	}
 
 	public void PublishPermission(int score)

@@ -214,7 +214,6 @@ public class SocialFacebookTests {
 
       Assert.Contains("[facebook] share link", game.Do("click Buttons FacebookWowShare"));
       Assert.Contains("[facebook] app request \"INVITE\"", game.Do("click FBActionHandler Invite"));
-      Assert.Contains("{\"challenge_score\":0}", game.Do("click FBActionHandler Challenges"));
       Assert.Contains("(send YOUR_GIFT_OBJECT_ID)", game.Do("click FBManager SendGift", "wait 3"));
       Assert.Equal(25, Rubies(game));
 
@@ -225,6 +224,9 @@ public class SocialFacebookTests {
       string best = SocialHelp.All(screen, "BestScoreBG/BestScore")[0];
       Assert.True(int.Parse(best) >= 400);
       Assert.Equal("SCORE    " + best, SocialHelp.All(screen, "FBScrollRow(Clone)/ScoreText")[0]);
+      string challenge = game.Do("click FBActionHandler Challenges");
+      Assert.Contains(" of " + best + "! ", challenge);
+      Assert.Contains("{\"challenge_score\":" + best + "}", challenge);
 
       screen = game.Do("click Buttons LogOutFromFB", "show");
       Assert.Contains("[facebook] logged out", screen);
