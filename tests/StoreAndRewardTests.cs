@@ -201,19 +201,27 @@ public class RewardGiftTests : StoreSceneTest {
 public class RewardWheelTests : StoreSceneTest {
   static string WheelBalance { get { return IncentiveWheel.Instance.UIBalance.text; } }
 
+  // Runs until the wheel stops by itself and opens its result panel (the panel's sound).
+  void UntilStopped () {
+    string printed = "";
+    for (int i = 0; i < 120 && !printed.Contains("wheelRotationFinish"); i++) printed += Run("wait 0.25");
+    Run("wait 1");
+  }
+
   [Fact]
   public void SpinTakes100AndAddsThePartItStopsOn () {
     Start(Prefs(("soomla.balance.vc", 100)));
     Run("click Buttons IncentiveWheel", "wait 0.5");
     Assert.False(Active("VideoForRuby"));
     int[] values = EngineHost.FindAll<IncentiveWheelPart>().Select(p => (int)p.value).ToArray();
-    Assert.Contains("wheelRotation", Run("click IncentiveWheel RotateWheel", "wait 0.2"));
+    Assert.Contains("wheelRotation", Run("seed 1", "click IncentiveWheel RotateWheel", "wait 0.2"));
     Assert.Equal("0", WheelBalance);
-    Run("wait 10");
+    UntilStopped();
     int won = int.Parse(IncentiveWheel.Instance.UIResultValue.text);
     Assert.Contains(won, values);
     Assert.Equal(won.ToString(), WheelBalance);
-    Run("click IncentiveWheel RotateAgain", "wait 10");
+    Run("click IncentiveWheel RotateAgain");
+    UntilStopped();
     int again = int.Parse(IncentiveWheel.Instance.UIResultValue.text);
     Assert.Contains(again, values);
     Assert.Equal((won - 100 + again).ToString(), Balance);

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public float inertia = 1;
 
 		public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force) =>
-			angularVelocity += torque / inertia * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
+			angularVelocity += torque / inertia * Mathf.Rad2Deg * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
 	}
 
 	public static class Physics
