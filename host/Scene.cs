@@ -292,6 +292,8 @@ public static class Scene {
     Transform play = Ui("GamePlay", canvas, false);
     menu.gamePlayParent = play.gameObject;
     score.UIGamePlayScore = Label("GamePlayScore", play, "0");
+    Text rubyCount = Label("RubyCount", play, "0");
+    Add<RubyCounter>(rubyCount.gameObject).rubyText = rubyCount;
     menu.tutorialParent = Ui("Tutorial", play).gameObject;
     menu.tutorialText = Label("TutorialText", menu.tutorialParent.transform);
     Transform percentage = Ui("BestScorePercentage", play);

@@ -83,10 +83,18 @@ public class PlayRoundJobTests {
 
   [Fact]
   public void RubiesAddOneEachBoostCarriesAheadObstacleEndsRound () {
-    using (var game = new GameProcess()) {
+    string data = GameProcess.NewDataPath();
+    GameProcess.WritePrefs(data, new Dictionary<string, int> { ["soomla.balance.vc"] = 5 });
+    using (var game = new GameProcess(data)) {
       PlayRoundTapper.Seed(game, 9);
       PlayRoundTapper.FirstPlay(game);
+      Assert.Equal("5", game.Text("GamePlay/RubyCount"));
+      // Row by row until the first ruby: the game-play screen's count shows it at once.
       var printed = new List<string>();
+      string screen = "";
+      for (int row = 1; row < 100 && !string.Join("", printed).Contains("[sound] ruby"); row++)
+        screen = PlayRoundTapper.Play(game, row, printed);
+      Assert.Contains("GamePlay/RubyCount: " + (5 + Regex.Matches(string.Join("", printed), @"\[sound\] ruby").Count) + "\n", screen);
       PlayRoundTapper.Play(game, 1000, printed);
       string all = string.Join("", printed) + game.Do("wait 3");
       Assert.Contains("[sound] destroy", all);
@@ -95,7 +103,7 @@ public class PlayRoundJobTests {
       Assert.True(int.Parse(game.Text("GameOverScore")) > printed.FindAll(o => o.StartsWith("tap")).Count);
       int rubies = Regex.Matches(all, @"\[sound\] ruby").Count;
       Assert.True(rubies > 1);
-      Assert.Equal(rubies, int.Parse(game.Text("RubyBalance")));
+      Assert.Equal(5 + rubies, int.Parse(game.Text("RubyBalance")));
     }
   }
 
