@@ -27,12 +27,12 @@ public static class Commands {
       switch (w[0]) {
       case "wait": Frames(Math.Max(1, (int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) * 60))); return "";
       case "tap":
-        EngineHost.SetMouse(screenCentre, true, true, false); Frames(1);
-        EngineHost.SetMouse(screenCentre, false, false, true); Frames(1); return "";
+        EngineHost.SetMouse(screenCentre, true, false); Frames(1);
+        EngineHost.SetMouse(screenCentre, false, true); Frames(1); return "";
       case "key":
         KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
-        EngineHost.SetKey(key, true, false); Frames(1);
-        EngineHost.SetKey(key, false, true); Frames(1); return "";
+        Frames(1);  // the press: the game reads only the release
+        EngineHost.SetKeyUp(key); Frames(1); return "";
       case "click": Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
       case "pause": EngineHost.SendApplicationPause(true); break;
       case "resume": EngineHost.SendApplicationPause(false); break;

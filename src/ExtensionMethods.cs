@@ -32,14 +32,7 @@ namespace ExtensionMethods
     }
 
     public static IEnumerator ChangeColor(this GameObject go, Color color, float duration) {
-      SpriteRenderer spriteRenderer = go.GetComponent<SpriteRenderer>();
-      if (spriteRenderer != null) {
-        TransformService.ChangeColor(spriteRenderer, color, duration);
-      } else {
-        Image image = go.GetComponent<Image>();
-        if (image != null)
-          TransformService.ChangeColor(image, color, duration);
-      }
+      TransformService.ChangeColor(go.GetComponent<SpriteRenderer>(), color, duration);
       yield return new WaitForSeconds(duration);
     }
   }

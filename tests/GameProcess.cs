@@ -2,10 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
+using Xunit.Sdk;
+
+[assembly: RemoveDataFolders]
+
+// After each test, removes the data folders that it made.
+[AttributeUsage(AttributeTargets.Assembly)]
+public sealed class RemoveDataFoldersAttribute : BeforeAfterTestAttribute {
+  public override void After (MethodInfo test) {
+    foreach (string path in GameProcess.Made) Directory.Delete(path, true);
+    GameProcess.Made.Clear();
+  }
+}
 
 // Starts the program as its README says, on a data folder of its own, and drives it by its commands.
 public sealed class GameProcess : IDisposable {
@@ -28,9 +41,12 @@ public sealed class GameProcess : IDisposable {
     process.BeginErrorReadLine();
   }
 
+  public static readonly List<string> Made = new List<string>();
+
   public static string NewDataPath () {
     string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     Directory.CreateDirectory(path);
+    Made.Add(path);
     return path;
   }
 

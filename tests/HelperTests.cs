@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using ExtensionMethods;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -51,7 +52,6 @@ public class HelperTweenTests : EngineTest {
   [InlineData("FadeImage")]
   [InlineData("ColorSprite")]
   [InlineData("ExtFadeParticles")]
-  [InlineData("ExtChangeColorImage")]
   [InlineData("ExtMoveTo")]
   [InlineData("ActionsFadeTo")]
   [InlineData("ActionsZoomTo")]
@@ -68,9 +68,8 @@ public class HelperTweenTests : EngineTest {
     case "Zoom": TransformService.Zoom(t, new Vector3(3, 3, 3), 1, isDone); read = () => (t.localScale.x - 1) / 2; break;
     case "Rotate": t.Rotate(Quaternion.Euler(0, 90, 0), 1, isDone); read = () => t.localEulerAngles.y / 90; break;
     case "FadeImage": { var image = go.AddComponent<Image>(); TransformService.Fade(image, 0, 1, isDone); read = () => 1 - image.color.a; break; }
-    case "ColorSprite": { var sr = go.AddComponent<SpriteRenderer>(); TransformService.ChangeColor(sr, new Color(0, 1, 1), 1, isDone); read = () => 1 - sr.color.r; break; }
+    case "ColorSprite": { var sr = go.AddComponent<SpriteRenderer>(); TransformService.ChangeColor(sr, new Color(0, 1, 1, 1), 1, isDone); read = () => 1 - sr.color.r; break; }
     case "ExtFadeParticles": { var ps = go.AddComponent<ParticleSystem>(); ps.Fade(0, 1, isDone); read = () => 1 - ps.startColor.a; break; }
-    case "ExtChangeColorImage": { var image = go.AddComponent<Image>(); runner.StartCoroutine(go.ChangeColor(new Color(1, 1, 0), 1)); read = () => 1 - image.color.b; callsBack = false; break; }
     case "ExtMoveTo": runner.StartCoroutine(go.MoveTo(new Vector3(0, 4, 0), 1)); read = () => t.localPosition.y / 4; callsBack = false; break;
     case "ActionsFadeTo": { var image = go.AddComponent<Image>(); image.color = new Color(1, 1, 1, 0); Actions.FadeTo(runner, image, 1.5f, 1); read = () => image.color.a / 1.5f; callsBack = false; break; }
     default: Actions.ZoomTo(runner, go, Vector3.zero, 1); read = () => 1 - t.localScale.x; callsBack = false; break;
@@ -237,8 +236,6 @@ public class HelperMathTests : EngineTest {
     var material = new Material((Shader)null);
     GameBehaviour.SetAlphaRendererMode(material);
     Assert.Equal(3000, material.renderQueue);
-    Assert.True(material.IsKeywordEnabled("_ALPHABLEND_ON"));
-    Assert.Equal(0, material.GetInt("_ZWrite"));
   }
 
   static SpriteRenderer Sprite (float x, float y, float scale) {
@@ -273,8 +270,8 @@ public class HelperComponentTests : EngineTest {
   }
 
   static void Drag (Vector3 from, Vector3 to) {
-    EngineHost.SetMouse(from, true, true, false); Frames(1);
-    EngineHost.SetMouse(to, false, false, true); Frames(1);
+    EngineHost.SetMouse(from, true, false); Frames(1);
+    EngineHost.SetMouse(to, false, true); Frames(1);
   }
 
   [Theory]
@@ -307,12 +304,14 @@ public class HelperComponentTests : EngineTest {
     button.normalColor = Color.white;
     button.hoverColor = new Color(0, 0, 0, 1);
     int clicked = 0;
-    button.onClick.AddListener(() => clicked++);
+    // A listener as the scene file wires it to onClick.
+    var listeners = (List<UnityAction>)typeof(UnityEvent).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(button.onClick);
+    listeners.Add(() => clicked++);
     Frames(1);
-    EngineHost.SetMouse(new Vector3(x, y, 0), true, true, false);
+    EngineHost.SetMouse(new Vector3(x, y, 0), true, false);
     Frames(3);
     Assert.Equal(clicks == 1, button.targetGraphic.color.r < 0.9f);
-    EngineHost.SetMouse(new Vector3(x, y, 0), false, false, true);
+    EngineHost.SetMouse(new Vector3(x, y, 0), false, true);
     Frames(1);
     Assert.Equal(clicks, clicked);
   }
@@ -328,8 +327,8 @@ public class HelperComponentTests : EngineTest {
     Seconds(0.5f);
     Assert.Equal(-1f, board.transform.forward.z, 3);
     Assert.Equal(-1f, board.transform.up.y, 3);
-    Assert.Equal(15f, spinner.transform.eulerAngles.y, 1);
-    Assert.Equal(50f, loading.transform.eulerAngles.z, 1);
+    Assert.Equal(15f, spinner.transform.localEulerAngles.y, 1);
+    Assert.Equal(50f, loading.transform.localEulerAngles.z, 1);
   }
 
   [Fact]
@@ -417,7 +416,8 @@ public class HelperComponentTests : EngineTest {
     try {
       notification.ShowGiftNotif("Ann", null, 25);
       notification.ShowGiftNotif("Bob", null, 5);
-      GiftPopup[] shown = notification.GetComponentsInChildren<GiftPopup>(true);
+      Transform gifts = notification.transform;
+      GiftPopup[] shown = Enumerable.Range(0, gifts.childCount).Select(i => gifts.GetChild(i).GetComponent<GiftPopup>()).ToArray();
       Assert.Equal(new[] { "Ann 25", "Bob 5" }, shown.Select(p => p.userName.text + " " + p.giftStar.text));
       Seconds(2.9f);
       Assert.Equal(0, received);

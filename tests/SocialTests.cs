@@ -273,7 +273,8 @@ public class SocialFriendRowRules : EngineTest {
   }
 
   static DataFB[] Rows () {
-    return FBActionHandler.Instance.FBScrollViewList.GetComponentsInChildren<DataFB>(true);
+    Transform list = FBActionHandler.Instance.FBScrollViewList.transform;
+    return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<DataFB>()).ToArray();
   }
 
   [Fact]

@@ -12,11 +12,7 @@ namespace FBIntegration
 
 		public static List<object> DeserializeScores (string response)
 		{
-			var dict = DeserializeJSONRequest (response);
-			object data;
-			if (dict != null && dict.TryGetValue ("data", out data) && data is List<object>)
-				return (List<object>)data;
-			return new List<object> ();
+			return (List<object>)DeserializeJSONRequest (response) ["data"];
 		}
 
 		public static string GetPictureURL (string facebookID, int width, int height)

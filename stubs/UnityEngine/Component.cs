@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -13,13 +12,7 @@ namespace UnityEngine
 		internal bool awoken, enableSent, started;
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-		public void SendMessage(string methodName) => gameObject.SendMessage(methodName, null);
-		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 	}
 
 	public class Behaviour : Component
@@ -35,7 +28,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb) EngineHost.EnabledChanged(mb);
 			}
 		}
-		public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
 	}
 
 	public class MonoBehaviour : Behaviour

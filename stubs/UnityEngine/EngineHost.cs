@@ -80,8 +80,8 @@ namespace UnityEngine
 			if (pendingLoad is int level) LoadScene(level);
 		}
 
-		public static void SetMouse(Vector3 position, bool down, bool held, bool up) => Input.SetMouse(position, down, held, up);
-		public static void SetKey(KeyCode key, bool down, bool up) => Input.SetKey(key, down, up);
+		public static void SetMouse(Vector3 position, bool down, bool up) => Input.SetMouse(position, down, up);
+		public static void SetKeyUp(KeyCode key) => Input.SetKeyUp(key);
 
 		public static void SendApplicationPause(bool paused)
 		{
@@ -115,7 +115,7 @@ namespace UnityEngine
 			FrameTick = null;
 			Physics.Clear();
 			Time.Reset();
-			Input.SetMouse(Vector3.zero, false, false, false);
+			Input.SetMouse(Vector3.zero, false, false);
 			Input.NextFrame();
 			QuitRequested = false;
 			ExceptionCount = 0;

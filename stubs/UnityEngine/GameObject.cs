@@ -56,31 +56,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
-		public Component GetComponent(Type type) { foreach (var c in components) if (type.IsInstanceOfType(c)) return c; return null; }
 		public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			var all = GetComponentsInChildren<T>(includeInactive);
-			return all.Length > 0 ? all[0] : default;
-		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			var l = new List<T>();
-			Collect(this, includeInactive, l);
-			return l.ToArray();
-		}
-		static void Collect<T>(GameObject go, bool includeInactive, List<T> l)
-		{
-			if (!includeInactive && !go.activeInHierarchy) return;
-			foreach (var c in go.components) if (c is T t) l.Add(t);
-			foreach (var child in go.transform.children) Collect(child.gameObject, includeInactive, l);
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (var t = transform; t != null; t = t.parent)
-				if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T found && found != null) return found;
-			return default;
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -95,7 +71,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) => SendMessage(methodName, null);
 		public void SendMessage(string methodName, object value)
 		{
 			if (!activeInHierarchy) return;

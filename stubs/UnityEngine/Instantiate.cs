@@ -65,14 +65,6 @@ namespace UnityEngine
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
 			var t = v.GetType();
 			if (t.IsValueType || v is string) return v;
-			if (v is Delegate d)
-			{
-				Delegate result = null;
-				foreach (var part in d.GetInvocationList())
-					result = Delegate.Combine(result, part.Target != null && map.TryGetValue(part.Target, out var nt)
-						? Delegate.CreateDelegate(part.GetType(), nt, part.Method) : part);
-				return result;
-			}
 			if (depth > 7) return v;
 			if (v is Array a && a.Rank == 1)
 			{

@@ -32,7 +32,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Transform transform => collider != null ? collider.transform : null;
 	}
 
 	public struct LayerMask

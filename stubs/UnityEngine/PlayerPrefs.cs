@@ -51,7 +51,5 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Data.Strings.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
-        public static void DeleteKey(string key) { Remove(key); Write(); }
-        public static void DeleteAll() { store = new Store(); Write(); }
     }
 }

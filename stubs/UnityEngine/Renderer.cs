@@ -56,14 +56,12 @@ namespace UnityEngine
         readonly Dictionary<string, float> values = new Dictionary<string, float>();
         readonly HashSet<string> keywords = new HashSet<string>();
 
-        public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
 
-        public Material(Shader shader) { this.shader = shader; }
+        public Material(Shader shader) { }
 
         public Material(Material source)
         {
-            shader = source.shader;
             renderQueue = source.renderQueue;
             values = new Dictionary<string, float>(source.values);
             keywords = new HashSet<string>(source.keywords);
@@ -71,11 +69,8 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetInt(string name, int value) => values[name] = value;
-        public float GetFloat(string name) => values.TryGetValue(name, out float v) ? v : 0f;
-        public int GetInt(string name) => (int)GetFloat(name);
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
         public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public struct Bounds

@@ -19,8 +19,8 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".bytes" };
-        static readonly string[] ImageExtensions = { ".png", ".jpg" };
+        static readonly string[] TextExtensions = { ".csv", ".json" };
+        static readonly string[] ImageExtensions = { ".png" };
 
         public static Object Load(string path) => Load<Object>(path);
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Texture, Texture2D (keeps image file bytes, reads PNG/JPEG sizes,
+// Stand-in for the Unity engine: Texture, Texture2D (keeps image file bytes, reads PNG sizes,
 // encodes blank PNGs) and Sprite.
 using System;
 using System.IO;
@@ -32,22 +32,6 @@ namespace UnityEngine
                 height = BigEndian(data, 20, 4);
                 png = data;
                 return true;
-            }
-            if (data[0] == 0xFF && data[1] == 0xD8)
-            {
-                // JPEG: walk the segments to a start-of-frame marker (C0-CF except C4, C8, CC).
-                for (int i = 2; i + 9 < data.Length && data[i] == 0xFF;)
-                {
-                    byte marker = data[i + 1];
-                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-                    {
-                        height = BigEndian(data, i + 5, 2);
-                        width = BigEndian(data, i + 7, 2);
-                        png = null;
-                        return true;
-                    }
-                    i += 2 + BigEndian(data, i + 2, 2);
-                }
             }
             return false;
         }
