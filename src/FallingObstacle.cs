@@ -65,7 +65,7 @@ public class FallingObstacle : MonoBehaviour {
 
   public void Jump () {
     if (jumpTime < 1) {
-      jumpTime += Time.fixedDeltaTime / jumpDuration;
+      jumpTime += Time.deltaTime / jumpDuration;
       Vector3 up = Vector3.up * Mathf.Sin(Mathf.PI * jumpTime);
       up.y = up.y < 0 ? 0 : up.y;
       transform.position = Vector3.Lerp(this.startPosition, this.targetPosition, jumpTime) + (up * jumpHeight);

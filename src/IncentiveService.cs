@@ -82,9 +82,6 @@ public class IncentiveService : MonoBehaviour
         // ActiveOfferButton call hides that button, so the video offer wins.
         if (IsToShowVideoAdOffer())
         {
-            SetFlagToFirstTimeOffer();
-
-            SaveCurrentTime(DAILY_OFFER_TIME);
             CURRENT_OFFER = OFFERS.WATCH_AD;
             ActiveOfferButton(watchAdButton);
 

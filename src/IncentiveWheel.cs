@@ -73,7 +73,7 @@ public class IncentiveWheel : MonoBehaviour {
       CurrencyManager.instance.TakeVirtualCurrency(100);
 
       spinButton.transform.Move(new Vector3(0f, -1000f, 0f), 0.3f);
-    } else {
+    } else if (!isStartedRotating) {
       NotEnoughCurrency();
     }
   }

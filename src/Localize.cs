@@ -140,9 +140,7 @@ public class Localize : MonoBehaviour {
   }
 
   public string GetTextWithVariableKey(string key) {
-    string k = GetMemberName(() => key);
-
-    return currentLanguageKeyPair[k];
+    return currentLanguageKeyPair[key];
   }
 
   public string GetTextValue(string key) {

@@ -96,6 +96,9 @@ public class MoreMenuSlider : MonoBehaviour
     /// </summary>
     public void ShowMoreMenu()
     {
+        // A slide or fade still running from an earlier call stops here, so it can't undo this one.
+        StopAllCoroutines();
+
         // Set before the animations run, so other code sees the menu as open during the slide-in.
         isMoreMenuOpen = true;
 
@@ -111,7 +114,7 @@ public class MoreMenuSlider : MonoBehaviour
         StartCoroutine(FadeIn(fromColor, toColor));
 
         // Slide in more menu.
-        StartCoroutine(MoveTo(hiddenPos, visiblePos, 0.2f));
+        StartCoroutine(MoveTo(moreMenuHolder.anchoredPosition, visiblePos, 0.2f));
     }
 
     /// <summary>
@@ -119,6 +122,8 @@ public class MoreMenuSlider : MonoBehaviour
     /// </summary>
     public void HideMoreMenu()
     {
+        StopAllCoroutines();
+
         // Fades from the current alpha down to 0 while keeping the RGB values.
         Color fromColor = blackLayerImage.color;
         Color toColor = new Color(blackLayerImage.color.r, blackLayerImage.color.g, blackLayerImage.color.b, 0.0f);
@@ -126,8 +131,8 @@ public class MoreMenuSlider : MonoBehaviour
         // Fade out black layer.
         StartCoroutine(FadeOut(fromColor, toColor));
 
-        // The slide always starts from visiblePos, whatever position the panel has reached.
-        StartCoroutine(MoveTo(visiblePos, hiddenPos, 0.2f));
+        // The slide starts from whatever position the panel has reached.
+        StartCoroutine(MoveTo(moreMenuHolder.anchoredPosition, hiddenPos, 0.2f));
     }
 
     /// <summary>

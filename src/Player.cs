@@ -108,6 +108,8 @@ public class Player : MonoBehaviour {
 					ContextMenu.Instance.tutorialParent.SetActive(false);
 					// Sliding stops during the jump; JumpTo turns it back on after landing.
 					isToMove = false;
+					currentJumpHeight = jumpHeight;
+					currentJumpDuration = jumpDuration;
 					targetPosition.x = transform.position.x;
 					targetPosition.y += 1.5f;
 					targetPosition.z += 1.5f;
@@ -257,8 +259,6 @@ public class Player : MonoBehaviour {
 			targetPosition.z += 1.5f * boostCell.totalPlatformToJump;
 			StopAllCoroutines();
 			StartCoroutine(JumpTo(targetPosition));
-			currentJumpHeight = jumpHeight;
-			currentJumpDuration = jumpDuration;
 		}
 	}
 	

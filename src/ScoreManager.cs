@@ -45,13 +45,14 @@ public class ScoreManager : MonoBehaviour {
 		if (UIBestScorePercentageParent.activeSelf) {
 			int percentage = (int)CMath.GetPercentage(score,highScore + 1);
 			UIBestScoreLoadingBar.fillAmount = (float)percentage / 100;
-			if (percentage == 25 || percentage == 50 || percentage == 75 || percentage == 100) {
-				if (percentage > lastPercentage) {
-					lastPercentage = percentage;
-					if (percentage >= 100) {
+			int milestone = Mathf.Min(percentage, 100) / 25 * 25;
+			if (milestone > 0) {
+				if (milestone > lastPercentage) {
+					lastPercentage = milestone;
+					if (milestone >= 100) {
 						StartCoroutine(ShowPercentagePopUp(Localize.Instance.GetTextValue(Localize.GetMemberName(() => Messages.new_record)), UIPopUpNewRecordParent, UIPopUpNewRecordText, UIPopUpNewRecordBG));
 					} else {
-						StartCoroutine(ShowPercentagePopUp(percentage.ToString() + "%", UIPopUpPercentageParent, UIPopUpPercentageText, UIPopUpPercentageBG));
+						StartCoroutine(ShowPercentagePopUp(milestone.ToString() + "%", UIPopUpPercentageParent, UIPopUpPercentageText, UIPopUpPercentageBG));
 					}
 				}
 			}

@@ -78,12 +78,12 @@ public class ScrollRectSnap : MonoBehaviour
         RectTransform itemHolderRect = itemHolder.AddComponent<RectTransform>();
         itemHolderRect.anchorMax = itemHolderLocalScale;
         itemHolderRect.anchorMin = new Vector2(0f, 0f);
-        itemHolderRect.rect.Set(0, 0, 0, 0);
+        itemHolderRect.sizeDelta = new Vector2(0, 0);
 
         RectTransform scrollPanelRect = scrollPanel.AddComponent<RectTransform>();
         scrollPanelRect.anchorMax = new Vector2(0.5f, 0.5f);
         scrollPanelRect.anchorMin = new Vector2(0.5f, 0.5f);
-        scrollPanelRect.rect.Set(0, 0, 100, 100);
+        scrollPanelRect.sizeDelta = new Vector2(100, 100);
              
       
         var scrollRect = itemHolder.AddComponent<ScrollRect>();
@@ -203,8 +203,8 @@ public class ScrollRectSnap : MonoBehaviour
                 isFocus = true;
                 return;
             }
+            isFocus = false;
         }
-        isFocus = false;
     }
     void Rotate(GameObject g)
     {

@@ -141,7 +141,7 @@ public class TransformService : MonoBehaviour
     }
     void Shake()
     {
-        float progress = deltaTime / duration;
+        float progress = deltaTime;
         float dif = 1 - Mathf.Clamp((2 * progress) - 1, 0, 1);
         float randomIteration = randomStart + (shakingSpeed * progress);
 
@@ -150,7 +150,7 @@ public class TransformService : MonoBehaviour
 
         distX = distX * magnitude * dif;
         distY = distY * magnitude * dif;
-        t.localPosition = Vector3.Lerp(t.localPosition, new Vector3(distX, distY, originalPosition.z), deltaTime);
+        t.localPosition = Vector3.Lerp(t.localPosition, new Vector3(originalPosition.x + distX, originalPosition.y + distY, originalPosition.z), deltaTime);
     }
 
     #region SHAKE

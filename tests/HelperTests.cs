@@ -85,18 +85,22 @@ public class HelperTweenTests : EngineTest {
   }
 
   [Fact]
-  public void ShakeStaysWithinMagnitudeThenReturnsHome () {
+  public void ShakeStaysWithinMagnitudeOfItsPlaceFadesOutThenReturnsHome () {
     var go = new GameObject("Shaken");
+    Vector3 home = new Vector3(3, 4, 0);
+    go.transform.localPosition = home;
     int done = 0;
-    TransformService.Shake(go.transform, 1, 0.5f, 10, ok => done++);
+    TransformService.Shake(go.transform, 2, 0.5f, 10, ok => done++);
     var seen = new List<Vector3>();
-    for (int i = 0; i < 30; i++) { Frames(1); seen.Add(go.transform.localPosition); }
+    for (int i = 0; i < 120; i++) { Frames(1); seen.Add(go.transform.localPosition - home); }
     Assert.Contains(seen, p => p != Vector3.zero);
     Assert.All(seen, p => { Assert.InRange(Math.Abs(p.x), 0, 0.5f); Assert.InRange(Math.Abs(p.y), 0, 0.5f); });
-    Seconds(0.6f);
+    // Over the last tenth of its time the shake has all but died away.
+    Assert.All(seen.GetRange(108, 12), p => { Assert.InRange(Math.Abs(p.x), 0, 0.1f); Assert.InRange(Math.Abs(p.y), 0, 0.1f); });
+    Seconds(0.1f);
     Assert.Equal(1, done);
-    Seconds(1.1f);
-    Assert.Equal(Vector3.zero, go.transform.localPosition);
+    Seconds(2.1f);
+    Assert.Equal(home, go.transform.localPosition);
     Assert.Null(go.GetComponent<TransformService>());
   }
 

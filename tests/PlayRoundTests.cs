@@ -273,6 +273,45 @@ public class PlayRoundRuleTests : EngineTest {
   }
 
   [Fact]
+  public void BoostHopsThreeRowsInItsOwnShortTime () {
+    StartScene();
+    PlayOntoRowOne();
+    Transform player = Player.Instance.transform;
+    Physics.Raycast(player.position, Vector3.down, out RaycastHit hit, 10f, Player.Instance.platformCollisionLayerMask.value);
+    // Rows 2 to 4 under the hop, as the staircase lays them after a boost cell.
+    Transform landing = null;
+    for (int row = 2; row <= 4; row++) {
+      landing = Object.Instantiate(PlatformManager.Instance.platformPrefab).transform;
+      landing.position = new Vector3(player.position.x, 1.5f * row, 1.5f * row);
+      landing.localScale = new Vector3(3.6f, 0.5f, 1.5f);
+    }
+    BoostPlayer boost = Object.Instantiate(PlatformManager.Instance.boostPrefab).GetComponent<BoostPlayer>();
+    boost.transform.position = player.position;
+    boost.nextPlatform = landing;
+    hit.collider.GetComponent<Platform>().boostCell = boost;
+    float z = player.position.z;
+    Seconds(Player.Instance.boostJumpDuration + 0.05f);
+    Assert.Equal(z + 4.5f, player.position.z, 3);
+    Assert.False(Player.Instance.isFallen);
+  }
+
+  [Fact]
+  public void FallingObstacleHopsInGameTimeSoAPauseHoldsIt () {
+    StartScene();
+    FallingObstacle obstacle = Object.Instantiate(PlatformManager.Instance.obstaclePrefab).GetComponent<FallingObstacle>();
+    obstacle.firstPlatform = obstacle.spawnedPlatform = PlatformManager.Instance.initialPlatform.GetComponent<Platform>();
+    obstacle.firstPlatform.isStep = obstacle.firstPlatform.isShown = true;
+    obstacle.initialPosition = new Vector3(0f, 10f, 20f);
+    obstacle.gameObject.SetActive(true);
+    Seconds(0.8f);
+    Vector3 held = obstacle.transform.position;
+    Assert.True(held.z < 20f);
+    Time.timeScale = 0;
+    Seconds(0.5f);
+    Assert.Equal(held, obstacle.transform.position);
+  }
+
+  [Fact]
   public void HazardEndsTheRoundWithoutAFall () {
     StartScene();
     PlayOntoRowOne();

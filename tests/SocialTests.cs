@@ -66,6 +66,7 @@ public class SocialLocalizeRules : EngineTest {
     Localize localize = new GameObject("Localize").AddComponent<Localize>();
     localize.ChangeLanguage(language);
     Assert.Equal(expected, localize.GetTextValue(key));
+    if (expected != "") Assert.Equal(expected, localize.GetTextWithVariableKey(key));
   }
 }
 

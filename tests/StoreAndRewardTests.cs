@@ -195,6 +195,20 @@ public class RewardGiftTests : StoreSceneTest {
     Restart();
     Assert.False(Active("FreeOfferButton"));
   }
+
+  [Fact]
+  public void VideoOfferKeepsTheFirstTimeAndDailyGiftsForWhenNoVideoIsThere () {
+    DateTime t = DateTime.Now.AddHours(-7);
+    Start(Prefs(("stat_game_played", 3)), dailyTime: t.Year + "_" + t.Month + "_" + t.Day + "_" + t.Hour + "_" + t.Minute + "_" + t.Second);
+    Assert.True(Active("WatchAdButton"));
+    Environment.SetEnvironmentVariable("STUBS_OFFLINE", "1");
+    foreach (int gift in new[] { 80, 105 }) {
+      Restart();
+      Assert.True(Active("FreeOfferButton"));
+      Run("click Buttons FreeGift", "wait 0.5");
+      Assert.Equal(gift.ToString(), Balance);
+    }
+  }
 }
 
 // Job 11: the fortune wheel.
