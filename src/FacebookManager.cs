@@ -552,9 +552,11 @@ public class FacebookManager : MonoBehaviour
 			} else {
 				SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse (result.RawResult);
 				// This overwrites ProfileName and ID with the user entry of the first score
-				// record.
-				ProfileName = string.Empty + (string)node ["data"] [0] ["user"] ["name"];
-				ID = string.Empty + (string)node ["data"] [0] ["user"] ["id"];
+				// record. A player who never posted a score has none, and keeps them.
+				if (node ["data"].Count > 0) {
+					ProfileName = string.Empty + (string)node ["data"] [0] ["user"] ["name"];
+					ID = string.Empty + (string)node ["data"] [0] ["user"] ["id"];
+				}
 				int currentScore = node ["data"] [0] ["score"].AsInt;
 				// Example: if 300 is stored, posting 300 fires SCORE_SEND_FAILED without a
 				// request, while 350 is posted.

@@ -254,14 +254,22 @@ public class SocialFacebookRules : EngineTest {
   }
 
   [Theory]
-  [InlineData(50, 50, FB_EVENTS.SCORE_SEND_FAILED)]  // the player's stored score is 50
-  [InlineData(51, 51, FB_EVENTS.SCORE_SEND_SUCCESS)]
-  public void SendScorePostsOnlyAHigherScore (int sent, int stored, FB_EVENTS expected) {
+  [InlineData(50, 50, FB_EVENTS.SCORE_SEND_FAILED, false)]  // the player's stored score is 50
+  [InlineData(51, 51, FB_EVENTS.SCORE_SEND_SUCCESS, false)]
+  [InlineData(1, 1, FB_EVENTS.SCORE_SEND_SUCCESS, true)]  // the player never posted a score
+  public void SendScorePostsOnlyAHigherScore (int sent, int stored, FB_EVENTS expected, bool noScore) {
     var events = new List<FB_EVENTS>();
     FBActionHandler.fbEventHandler += events.Add;
     FB.LogInWithReadPermissions(new List<string> { "public_profile" });
+    if (noScore) {  // as the Graph stand-in keeps a player without a score
+      object graph = typeof(FB).GetProperty("Graph", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+      var users = (Dictionary<string, object>)graph.GetType().GetField("users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(graph);
+      ((Dictionary<string, object>)users["100001"]).Remove("score");
+    }
+    FacebookManager.Instance.ID = "100001";
     FacebookManager.Instance.SendScore(sent);
     Assert.Equal(new[] { expected }, events);
+    Assert.Equal("100001", FacebookManager.Instance.ID);
     int now = 0;
     FB.API("/me/scores", HttpMethod.GET, r => now = SimpleJSON.JSON.Parse(r.RawResult)["data"][0]["score"].AsInt);
     Assert.Equal(stored, now);
