@@ -145,6 +145,7 @@ public class FBActionHandler : MonoBehaviour
 								{
 									if(pictureResult.Error != null)
 									{
+										GiftNotification.Instance.ShowGiftNotif(fromName,null,starCount);
 									}
 									else
 									{

@@ -1,6 +1,6 @@
 /*
  * Keeps one persistent spawner that creates a gift popup per received gift, sets its sender,
- * picture and count, and shows each one after a growing delay.
+ * picture and count, and shows each one 3 seconds after the one before.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,9 +42,10 @@ public class GiftNotification : MonoBehaviour
 
 	IEnumerator EnableGiftPopup (GameObject go)
 	{		
-		// count grows with every call and is never reset, so the nth popup waits n×3 seconds. For
-		// example, the third call waits 9 seconds.
+		// count is the number of popups still waiting, this one included, so the nth of them waits
+		// n×3 seconds. For example, the third of three gifts received together waits 9 seconds.
 		yield return new WaitForSeconds (count * 3);
+		count--;
 		FBActionHandler.FireFBEvent (FB_EVENTS.GIFT_RECEIVE_SUCCESS);
 		if (go) {
 			go.SetActive (true);
