@@ -10,6 +10,7 @@ using Services.API;
 public class SocialService : MonoBehaviour {
 	const string IS_LOGGED_IN = "CS_IS_LOGGED_IN";
 	public static SocialService Instance;
+	bool isScoreShareAsked;
 
 	Dictionary<int, string> ACHIEVEMENT_IDS = new Dictionary<int, string>(){
 		{5, "YOUR_ACHIEVEMENT_ID_5"},
@@ -165,6 +166,7 @@ public class SocialService : MonoBehaviour {
 	}
 
 	public void Share(bool isScoreShare = false, bool ignorePermission = false) {
+		isScoreShareAsked = isScoreShare;
 		string message = string.Empty;
 		if (isScoreShare) {
 			message = Localize.Instance.GetTextValue(Localize.GetMemberName(() => Messages.just_managed_a_score));
@@ -193,11 +195,12 @@ public class SocialService : MonoBehaviour {
 		tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
 		tex.Apply();
 		ShareAPI.ShareImage(title, message, tex);
+		Destroy(tex);
 	}
 
 	private void OnPermissionGranted(string permission) {
 		if (permission == NativeActivity.GetPermissionString(AndroidPermission.WRITE_EXTERNAL_STORAGE))
-			Share(false, false);
+			Share(isScoreShareAsked, false);
 	}
 
 	private void OnPermissionDeniedOnce(string permission) {

@@ -25,7 +25,7 @@ public class ShareTests {
     using (var game = new GameProcess(data)) {
       string first = game.Do("click Buttons Share true", "wait 1");
       Assert.Contains("[android] permission android.permission.WRITE_EXTERNAL_STORAGE granted", first);
-      Assert.Matches(@"\[share\] "".+"" "".*Download this amazing game!.*"" with image 1080x1920", first);
+      Assert.Matches(@"\[share\] "".+"" "".* of 12! .*"" with image 1080x1920", first);
       string second = game.Do("click Buttons Share true", "wait 1");
       Assert.DoesNotContain("[android]", second);
       Assert.Matches(@"\[share\] "".+"" "".* of 12! .*"" with image 1080x1920", second);
