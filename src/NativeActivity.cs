@@ -33,21 +33,21 @@ public class NativeActivity : MonoBehaviour {
 
 	public static bool IsPermitted(AndroidPermission permission)
 	{
-		AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission");
-		return permissionClass.CallStatic<bool>("hasPermission", GetPermissionString(permission));
+		using (AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission"))
+			return permissionClass.CallStatic<bool>("hasPermission", GetPermissionString(permission));
 	}
 
 	public static bool IsPermissionDeniedForever(AndroidPermission permission)
 	{
-		AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission");
-		return permissionClass.CallStatic<bool>("isPermissionDeniedForever", GetPermissionString(permission));
+		using (AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission"))
+			return permissionClass.CallStatic<bool>("isPermissionDeniedForever", GetPermissionString(permission));
 
 	}
 
 	public static void RequestPremission(AndroidPermission permission)
 	{
-		AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission");
-		permissionClass.CallStatic("requestPermission", GetPermissionString(permission));
+		using (AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission"))
+			permissionClass.CallStatic("requestPermission", GetPermissionString(permission));
 	}
 
 	// Methods
