@@ -24,6 +24,11 @@ public abstract class EngineTest : IDisposable {
           if (!f.IsLiteral && !f.IsInitOnly) firstStatics.Add((f, f.GetValue(null)));
       }
     }
+    ResetStatics();
+  }
+
+  // The game's static fields as a new process has them (for a restart too).
+  protected static void ResetStatics () {
     foreach (var (field, value) in firstStatics) field.SetValue(null, value);
   }
 

@@ -51,6 +51,7 @@ public class SocialLanguageTests : EngineTest {
     Assert.Equal(0, EngineHost.ExceptionCount);
 
     EngineHost.Reset();  // a restart on the same data folder
+    ResetStatics();
     Scene.Start();
     Assert.Equal("TOUCHE", SocialHelp.Text("Canvas/HomeMenu/Play/tap"));
     Commands.Run("click Buttons Language");

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using AdManager = com.ralvetro.services.AdManager.AdManager;
 
 // The program's scene in this process, driven by its commands; what the stand-ins print is kept.
 public abstract class StoreSceneTest : EngineTest {
@@ -32,6 +33,7 @@ public abstract class StoreSceneTest : EngineTest {
   protected void Restart () {
     Assert.Equal(0, EngineHost.ExceptionCount);
     EngineHost.Reset();
+    ResetStatics();
     Launch();
   }
 
@@ -100,6 +102,23 @@ public class StoreAdTests {
       Assert.DoesNotContain("[ads]", printed);
       Assert.DoesNotContain("Pause", printed);
     }
+  }
+}
+
+// Job 7: the ad manager, in this process.
+public class StoreAdManagerRules : StoreSceneTest {
+  [Fact]
+  public void EachInterstitialReportsItsCloseAndASecondInitializeKeepsAdsOn () {
+    Start();
+    var closed = new List<string>();
+    AdManager.OnCloseAd += (network, type) => closed.Add(network.name);
+    for (int i = 0; i < 2; i++) {
+      Assert.True(AdManager.ShowInterstitialAd());
+      Run("wait 0.1");
+    }
+    Assert.Equal(new[] { "AdMobAd", "AdMobAd" }, closed);
+    AdManager.Initialize();
+    Assert.True(AdManager.IsAvailableInterstitial());
   }
 }
 

@@ -80,6 +80,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request) => Load();
 
+        public void Destroy() => loaded = false;
+
         public void Show()
         {
             if (!loaded) return;

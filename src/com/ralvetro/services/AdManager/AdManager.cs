@@ -61,10 +61,6 @@ namespace com.ralvetro.services.AdManager
                 if(!adRemoved)
                     Show(AdType.Banner);
             }
-            else
-            {
-                _isInitialized = false;
-            }
         }
 
         public static void RemoveAd(bool value)

@@ -122,7 +122,15 @@ namespace com.ralvetro.services.AdManager
         {
             if (enable)
             {
+                if (interstitial != null)
+                    interstitial.Destroy();
                 interstitial = new InterstitialAd(interstitialAdId.GetPlatformBasedId());
+                if (isRegisteredEvents)
+                {
+                    interstitial.OnAdClosed += OnInterstitialAdClosed;
+                    interstitial.OnAdFailedToLoad += OnInterstitialAdFailedToLoad;
+                    interstitial.OnAdOpening += OnInterstitialAdOpening;
+                }
                 AdRequest request = new AdRequest.Builder().Build();
                 interstitial.LoadAd(request);
                 DebugLog.Print("AdMob interstitial requesting..");

@@ -16,17 +16,21 @@ namespace com.ralvetro.services.AdManager
 
         public AdNetworkName[] GetNetworkNamesByAdType(AdType type)
         {
-            return android.GetNetworksByAdType(type);
+            return GetAdPriority().GetNetworksByAdType(type);
         }
 
         public AdPriority GetAdPriority()
         {
+#if UNITY_IOS
+            return ios;
+#else
             return android;
+#endif
         }
 
         public List<AdNetworkName> GetAllAdNetworkNames()
         {
-            return android.GetAllNetworks();
+            return GetAdPriority().GetAllNetworks();
         }
 
         public bool IsNetworkNameAvailable(AdNetworkName adNetworkName)

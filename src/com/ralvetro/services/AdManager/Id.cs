@@ -28,7 +28,11 @@ namespace com.ralvetro.services.AdManager
 
         public string GetPlatformBasedId()
         {
+#if UNITY_IOS
+            return iOSId;
+#else
             return androidId;
+#endif
         }
     }
 }
