@@ -22,7 +22,11 @@ public struct HouseAdInfo
     {
         get
         {
+#if UNITY_IOS
+            return url.ios;
+#else
             return url.android;
+#endif
         }
     }
 }
@@ -171,7 +175,7 @@ public sealed class HouseAd : MonoBehaviour
     {
         get
         {
-            return self.isRemoteJsonLoaded;
+            return self.isSavedJsonLoaded;
         }
     }
 
@@ -327,7 +331,7 @@ public sealed class HouseAd : MonoBehaviour
                     _allPerfectHouseAdInfo++;
                 }
 
-                if (!allHouseAdInfo[i].isBroken && allHouseAdInfo[i].featured)
+                if (!allHouseAdInfo[i].featuredAdInfo.isBroken && allHouseAdInfo[i].featured)
                 {
                     allPerfectFeaturedAdInfo[_allPerfectFeaturedAdInfo] = allHouseAdInfo[i];
                     _allPerfectFeaturedAdInfo++;
@@ -374,10 +378,11 @@ public sealed class HouseAd : MonoBehaviour
         }
         else //success
         {            
+            Texture2D texture = www.texture;
             if (type == HouseAdType.HouseAd)
             {
                 totalPerfectHouseAdInfo++;
-                allHouseAdInfo[adIndex].texture = www.texture;
+                allHouseAdInfo[adIndex].texture = texture;
                 allHouseAdInfo[adIndex].isBroken = false;
                 allHouseAdInfo[adIndex].loadedFromRemote = true;
                 allHouseAdInfo[adIndex].loadedFromDisc = false;
@@ -386,7 +391,7 @@ public sealed class HouseAd : MonoBehaviour
             else if (type == HouseAdType.FeaturedAd)
             {
                 totalPerfectFeaturedAdInfo++;
-                allHouseAdInfo[adIndex].featuredAdInfo.texture = www.texture;
+                allHouseAdInfo[adIndex].featuredAdInfo.texture = texture;
                 allHouseAdInfo[adIndex].featuredAdInfo.texture.wrapMode = TextureWrapMode.Clamp;
                 allHouseAdInfo[adIndex].featuredAdInfo.isBroken = false;
                 allHouseAdInfo[adIndex].featured = true;
@@ -395,9 +400,10 @@ public sealed class HouseAd : MonoBehaviour
             if (IsInImageDirectory(storePath))
             {
                 DeleteFromDisc(storePath);
-                SaveToDisc(storePath, www.texture);
+                SaveToDisc(storePath, texture);
             }
         }
+        www.Dispose();
     }
 
     //second time
@@ -407,9 +413,9 @@ public sealed class HouseAd : MonoBehaviour
         {
             byte[] fileData = System.IO.File.ReadAllBytes(path);
             Texture2D texture = new Texture2D(1, 1);
-            texture.LoadImage(fileData);
+            bool isLoaded = texture.LoadImage(fileData);
             texture.wrapMode = TextureWrapMode.Clamp;
-            if (texture == null)
+            if (!isLoaded)
             {
                 if (type == HouseAdType.HouseAd)
                 {
@@ -486,6 +492,10 @@ public sealed class HouseAd : MonoBehaviour
                         self.featuredAdInfosForRandom.Add(featuredAds[i]);
                     }
                 }
+                if (self.featuredAdInfosForRandom.Count == 0)
+                {
+                    self.featuredAdInfosForRandom.AddRange(featuredAds);
+                }
                 featuredAdInfo = GetRandomFeaturedAdInternal(self.featuredAdInfosForRandom);
             }
             else
@@ -508,6 +518,7 @@ public sealed class HouseAd : MonoBehaviour
         if (allPreloadedHouseAdInfo != null) return;
         
         var node = JSON.Parse(LoadPreloadedJson());
+        isSavedJsonLoaded = true;
         var totalAds = GetTotalHouseAd(node);
         Texture2D aTexture = null;
         
@@ -576,6 +587,10 @@ public sealed class HouseAd : MonoBehaviour
                     _allPerfectFeaturedAdInfo++;
                 }
             }
+        }
+        else
+        {
+            allPreloadedHouseAdInfo = allPerfectPreloadedHouseAdInfo = allPerfectPreloadedFeaturedAdInfo = new HouseAdInfo[0];
         }
     }
     

@@ -186,7 +186,24 @@ public class SocialHouseAdRules : EngineTest {
     }
     Assert.True(HouseAd.GetRandomFeaturedAd(new[] { last }, out HouseAdInfo only));
     Assert.Equal(last.updated, only.updated);
+    Assert.True(HouseAd.GetRandomFeaturedAd(new[] { last, last }, out HouseAdInfo same));  // both were shown last
+    Assert.Equal(last.updated, same.updated);
     Assert.False(HouseAd.GetRandomFeaturedAd(new HouseAdInfo[0], out _));
+  }
+
+  [Fact]
+  public void FeaturedAdIsKeptWhenItsHouseAdImageFails () {
+    HouseAd houseAd = new GameObject("HouseAd").AddComponent<HouseAd>();
+    string dir = GameProcess.NewDataPath() + "/";
+    File.WriteAllBytes(dir + "featured.png", new Texture2D(96, 160).EncodeToPNG());
+    typeof(HouseAd).GetField("persistentPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(houseAd, dir);
+    string json = "[true, [[\"g\", \"ios\", \"android\", \"file://" + dir + "none.png\", \"file://" + dir + "featured.png\", true, 5]]]";
+    houseAd.StartCoroutine((System.Collections.IEnumerator)typeof(HouseAd).GetMethod("LoadHouseAdInfo", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(houseAd, new object[] { json }));
+    Frames(2);
+    Assert.Empty(HouseAd.allPerfectHouseAd);
+    HouseAdInfo featured = Assert.Single(HouseAd.allPerfectFeaturedAd);
+    Assert.Equal("android", featured.getUrlBasedOnPlatform);
+    Assert.Equal(96, featured.featuredAdInfo.texture.width);
   }
 }
 

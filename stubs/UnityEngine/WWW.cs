@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(3) };
 
@@ -58,5 +58,8 @@ namespace UnityEngine
                 error = e is TaskCanceledException ? "Request timeout" : e.Message;
             }
         }
+
+        // The engine frees the request's native memory; here it holds nothing.
+        public void Dispose() { }
     }
 }
