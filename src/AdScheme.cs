@@ -80,6 +80,14 @@ public class AdScheme : MonoBehaviour
     }
 
     /// <summary>
+    /// Destroy event.
+    /// </summary>
+    void OnDestroy()
+    {
+        com.ralvetro.services.AdManager.AdManager.OnWatchedEntireVideo -= OnWatchedEntireVideo;
+    }
+
+    /// <summary>
     /// Determines whether this instance has purchased ad remove.
     /// </summary>
     /// <returns><c>true</c> if this instance has purchased ad remove; otherwise, <c>false</c>.</returns>
