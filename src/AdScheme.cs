@@ -191,12 +191,12 @@ public class AdScheme : MonoBehaviour
     {
 		// Example: before the key exists, 50 seconds of play returns NONE; at 71 seconds the key
 		// is written and the normal checks follow, even if none of them returns an ad.
-		bool IS_FIRST_AD_SERVED = PlayerPrefs.HasKey ("FirstAdServed");
+		bool IS_FIRST_AD_SERVED = PlayerPrefs.HasKey (CONSTANT.KEY_FIRST_AD_SERVED);
 		if (!IS_FIRST_AD_SERVED) {
 			if (LAST_AD_TIME_COUNTER < CONST_FIRST_AD_WAIT) {
 				return FullScreenAdType.NONE;
 			}
-			PlayerPrefs.SetInt("FirstAdServed", 1);
+			PlayerPrefs.SetInt(CONSTANT.KEY_FIRST_AD_SERVED, 1);
 		}
 
 		// Check if the player is close to breaking one's considerable high score with at least a certain threshold.
@@ -237,7 +237,7 @@ public class AdScheme : MonoBehaviour
     {
 		// Example: a high score of 200 gives a threshold of 180, so a score of 185 qualifies and
 		// 170 does not; any score of 50 or less fails.
-		bool IsCloseToHighScoreLap = score > CONST_REVIVAL_MIN_SCORE && score > PlayerPrefs.GetInt("key_hs") * CONST_REVIVAL_MIN_DISTANCE;
+		bool IsCloseToHighScoreLap = score > CONST_REVIVAL_MIN_SCORE && score > PlayerPrefs.GetInt(CONSTANT.KEY_HS) * CONST_REVIVAL_MIN_DISTANCE;
 		return IsCloseToHighScoreLap && DoesMeetGeneralRequirementsForRevival();
     }
 

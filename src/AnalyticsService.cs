@@ -24,7 +24,7 @@ public class AnalyticsService
     public const string PAUSE_SCENE = "QUBELY - Pause";
     public const string LANGUAGE_SCENE = "QUBELY - Language";
     public const string STAT_SCENE = "QUBELY - Stat";
-    public const string REVIVIAL_SCENE = "QUBELY - Revival Game Play";
+    public const string REVIVAL_SCENE = "QUBELY - Revival Game Play";
     public const string TUTORIAL_SCENE = "QUBELY - Tutorial Mode";
     public const string PURCHASE_SCENE = "QUBELY - Purchase Scene";
     

@@ -51,7 +51,7 @@ public class Buttons : MonoBehaviour {
   }
 
   public void MoreGames () {
-    AnalyticsService.ReportEventToFacebook ("QUBELY - More Games");
+    AnalyticsService.ReportEventToFacebook (AnalyticsService.MORE_GAME_SCENE);
     ContextMenu.Instance.UILabel.text = Localize.Instance.GetTextValue (Localize.GetMemberName (() => Messages.more_games));
     ContextMenu.Instance.Show (ContextMenu.Instance.moreGamesPanel);
     MoreGamesUi.Init();
@@ -86,7 +86,7 @@ public class Buttons : MonoBehaviour {
   }
 
   public void Rate () {
-    AnalyticsService.ReportEventToFacebook ("QUBELY - Rate button clicked");
+    AnalyticsService.ReportEventToFacebook (AnalyticsService.RATE_BUTTON_EVENT);
     RateApp.Rate();
   }
 

@@ -216,7 +216,7 @@ public class FBActionHandler : MonoBehaviour
 		FacebookManager.Instance.ShareScoreOnFB((bool success) =>
 		{
 			if (success)
-				AnalyticsService.Report("QUBELY - Score_Shared");
+				AnalyticsService.Report(AnalyticsService.NORMAL_SCORE_SHARED);
 		}, score);
 	}
 

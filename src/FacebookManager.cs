@@ -131,9 +131,9 @@ public class FacebookManager : MonoBehaviour
 		} else if (FB.IsLoggedIn) {
 			// GetInt returns 0 when the key is missing, so this analytics report is sent once per
 			// install.
-			if (PlayerPrefs.GetInt ("QUBELY - FB_Login") == 0) {
-				AnalyticsService.Report ("QUBELY - FB_Login");
-				PlayerPrefs.SetInt ("QUBELY - FB_Login", 1);
+			if (PlayerPrefs.GetInt (AnalyticsService.FB_LOGIN_ONCE) == 0) {
+				AnalyticsService.Report (AnalyticsService.FB_LOGIN_ONCE);
+				PlayerPrefs.SetInt (AnalyticsService.FB_LOGIN_ONCE, 1);
 			
 			}
 			IsLoggedIn = true;
@@ -313,7 +313,7 @@ public class FacebookManager : MonoBehaviour
 		} else if (result.ResultDictionary.TryGetValue ("error", out obj)) {
 			FBActionHandler.FireFBEvent (FB_EVENTS.GIFT_SEND_FAILED);
 		} else if (result.ResultDictionary.TryGetValue ("request", out obj)) {
-			AnalyticsService.Report ("QUBELY - FB_Star_Given");
+			AnalyticsService.Report (AnalyticsService.FB_STAR_GIVEN);
 			FBActionHandler.FireFBEvent (FB_EVENTS.GIFT_SEND_SUCCESS);
 		}
 	}
@@ -348,7 +348,7 @@ public class FacebookManager : MonoBehaviour
 				} else {
 					success (true);
 					FBActionHandler.FireFBEvent (FB_EVENTS.SHARE_SUCCESS);
-					AnalyticsService.Report ("QUBELY - FB_Posted");
+					AnalyticsService.Report (AnalyticsService.FB_POST);
 				}
 			});
 	}
@@ -393,7 +393,7 @@ public class FacebookManager : MonoBehaviour
 		if (result.ResultDictionary.TryGetValue ("cancelled", out obj)) {
 			FBActionHandler.FireFBEvent (FB_EVENTS.CHALLENGE_CANCELLED);
 		} else if (result.ResultDictionary.TryGetValue ("request", out obj)) {
-			AnalyticsService.Report ("QUBELY - FB_Challenge");
+			AnalyticsService.Report (AnalyticsService.FB_CHALLENGE);
 
 			FBActionHandler.FireFBEvent (FB_EVENTS.CHALLENGE_SUCCESS);
 		}
@@ -404,7 +404,7 @@ public class FacebookManager : MonoBehaviour
 		if (result.Cancelled) {
 		} else if (!string.IsNullOrEmpty (result.Error)) {
 		} else if (!string.IsNullOrEmpty (result.RawResult)) {
-			AnalyticsService.Report ("QUBELY - FB_Invite");
+			AnalyticsService.Report (AnalyticsService.FB_FRIEND_INVITE);
 		}
 	}
 

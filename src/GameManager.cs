@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour {
       }
     }
 
-    AnalyticsService.Report ("QUBELY - Game Play");
+    AnalyticsService.Report (AnalyticsService.GAME_PLAY_SCENE);
     Stat.Instance.CountSeconds();
     Stat.SetGamePlayCounts();
     GlobalData.isInGamePlay = true;
@@ -53,7 +53,7 @@ public class GameManager : MonoBehaviour {
   }
 
   public void DoTutorial () {
-    AnalyticsService.Report ("QUBELY - Tutorial Mode");
+    AnalyticsService.Report (AnalyticsService.TUTORIAL_SCENE);
     GlobalData.isInTutorial = true;
   }
 
@@ -81,11 +81,11 @@ public class GameManager : MonoBehaviour {
 			currentFullScreenAdType = fullScreenAdType;
     }
     Navigation.Instance.LoadLevel (Navigation.LEVEL.GAMEPLAY);
-    AnalyticsService.Report ("QUBELY - Game Over");
+    AnalyticsService.Report (AnalyticsService.GAME_OVER_SCENE);
   }
 
   public void DoReset() {
-    AnalyticsService.Report ("QUBELY - Menu");
+    AnalyticsService.Report (AnalyticsService.MENU_SCENE);
 		if (videoStatus.Equals(VideoStatus.TO_PLAY)) {
 			AdScheme.Instance.ShowVideoAd(VideoType.REVIVAL_OFFER);
 			videoStatus = VideoStatus.COMPLETE;
@@ -131,7 +131,7 @@ public class GameManager : MonoBehaviour {
   }
 
   public void DoPause() {
-    AnalyticsService.Report ("QUBELY - Pause");
+    AnalyticsService.Report (AnalyticsService.PAUSE_SCENE);
     Notification.Notify.OpenPopUp (
       Localize.Instance.GetTextValue (Localize.GetMemberName (() => Messages.paused)),
       Localize.Instance.GetTextValue (Localize.GetMemberName (() => Messages.resume_game)),
@@ -142,13 +142,13 @@ public class GameManager : MonoBehaviour {
   }
 
   public void DoResume() {
-    AnalyticsService.Report ("QUBELY - Game Play");
+    AnalyticsService.Report (AnalyticsService.GAME_PLAY_SCENE);
     Time.timeScale = 1;
   }
 
   public void DoRevive() {
     GlobalData.isToMove = false;
-    AnalyticsService.Report ("QUBELY - Revival Game Play");
+    AnalyticsService.Report (AnalyticsService.REVIVAL_SCENE);
     ScoreManager.score = ScoreManager.GetLastScore();
     ScoreManager.Instance.UIGamePlayScore.text = ScoreManager.score.ToString();
     videoStatus = VideoStatus.TO_PLAY;

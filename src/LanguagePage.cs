@@ -12,7 +12,7 @@ public class LanguagePage : MonoBehaviour {
   public GameObject[] buttons;
 
   private void Start() {
-    AnalyticsService.Report("QUBELY - Language");
+    AnalyticsService.Report(AnalyticsService.LANGUAGE_SCENE);
     SelectAndDeselect(Localize.currentLanguage);
   }
 

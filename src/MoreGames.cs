@@ -17,7 +17,7 @@ public class MoreGames : MonoBehaviour {
 	// * * * * * * * * * * * * * * * * * * * * * * * * * * * * * *
 	void Start ()
 	{
-		AnalyticsService.Report("QUBELY - More Games");
+		AnalyticsService.Report(AnalyticsService.MORE_GAME_SCENE);
 		ParseJSON(MoreGamesService.GetJSON(), delegate(bool success) {
 		
 		});

@@ -237,12 +237,12 @@ public class Notification : MonoBehaviour {
 				break;
 			case TYPE.RATE:
 				ClosePopUp(delegate(bool isClosed) {
-					AnalyticsService.ReportEventToFacebook("QUBELY - Rate pop up clicked");
+					AnalyticsService.ReportEventToFacebook(AnalyticsService.RATE_POPUP_EVENT);
 					isClicked = false;
 					
 					RateApp.isNeedToShow = false;
 					
-					Application.OpenURL("https://play.google.com/store/apps/details?id=com.ralvetro.qubely");
+					Application.OpenURL(CONSTANT.RATE_URL);
 				});
 				break;
 			case TYPE.REVIVAL:

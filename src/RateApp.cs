@@ -23,6 +23,6 @@ public class RateApp : MonoBehaviour {
 
 	public static void Rate() {
 		PlayerPrefs.SetInt(REVIEW_KEY, 1);
-		Application.OpenURL("https://play.google.com/store/apps/details?id=com.ralvetro.qubely");  
+		Application.OpenURL(CONSTANT.RATE_URL);  
 	}
 }

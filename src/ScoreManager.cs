@@ -17,7 +17,7 @@ public class ScoreManager : MonoBehaviour {
 	public Text UIGamePlayScore, UIGameOverScore, UIGameOverHighScore;
 	int lastPercentage = 0;
 	public static int highScore {
-		get { return PlayerPrefs.GetInt("key_hs"); }
+		get { return PlayerPrefs.GetInt(CONSTANT.KEY_HS); }
 	}
 
 	public static bool isToShow50PlusOffer;
@@ -83,9 +83,9 @@ public class ScoreManager : MonoBehaviour {
 
 	public void SaveHighScore() {
 		FBActionHandler.Instance.SendScore(score);
-		int hs = PlayerPrefs.GetInt("key_hs");
+		int hs = PlayerPrefs.GetInt(CONSTANT.KEY_HS);
 		if (score > hs) {
-			PlayerPrefs.SetInt("key_hs", score);
+			PlayerPrefs.SetInt(CONSTANT.KEY_HS, score);
 			if (hs > 0) // new record don't show celebration if its for the first time
 				UIBestScoreCelebration.SetActive(true);
 			SocialService.SetScore(score);

@@ -118,7 +118,7 @@ public class SocialService : MonoBehaviour {
 
 	public static void SetScore(int score) {
 		if (Social.localUser.authenticated) {
-			Social.ReportScore(score, "YOUR_LEADERBOARD_ID", (bool success) => { });
+			Social.ReportScore(score, CONSTANT.LEADERBOARD_ID, (bool success) => { });
 		}
 	}
 

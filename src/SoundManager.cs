@@ -40,14 +40,14 @@ public class SoundManager : MonoBehaviour {
 	public void ToggleSound(System.Action<bool> isSoundOn) {
 		if (isSound) {
 			isSound = false;
-			PlayerPrefs.SetInt("isSound", 1);
+			PlayerPrefs.SetInt(IS_SOUND, 1);
 			ContextMenu.Instance.UISound.sprite = soundOffSprite;
 			bgSound.Stop();
 			isSoundOn(false);
 		} else {
 			isSound = true;
 			bgSound.Play();
-			PlayerPrefs.SetInt("isSound", 0);
+			PlayerPrefs.SetInt(IS_SOUND, 0);
 			ContextMenu.Instance.UISound.sprite = soundOnSprite;
 			isSoundOn(true);
 		}
