@@ -107,7 +107,7 @@ public class AdScheme : MonoBehaviour
         if (HasPurchasedAdRemove())
         {
             com.ralvetro.services.AdManager.AdManager.HideBannerAd();
-            PurchaseManager.Insatnce.CheckToHideRemoveAd();
+            PurchaseManager.Instance.CheckToHideRemoveAd();
         }
     }
 

@@ -5,12 +5,12 @@ using UnityEngine;
 
 public class CMath
 {
-    public static float GetAngle(Vector3 angle1, Vector3 angel2)
+    public static float GetAngle(Vector3 from, Vector3 to)
     {
-        float degrees = Vector3.Angle(angle1, angel2);
+        float degrees = Vector3.Angle(from, to);
         // Vector3.Angle is unsigned (0–180), so the sign comes from the cross product's y. For
         // (1,0,0) to (0,0,1) the cross is (0,-1,0), giving -90.
-        if (Vector3.Cross(angle1, angel2).y < 0)
+        if (Vector3.Cross(from, to).y < 0)
         {
             degrees = -degrees;
         }

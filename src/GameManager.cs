@@ -25,8 +25,8 @@ public class GameManager : MonoBehaviour {
     if ( GlobalData.isInGamePlay ) {
       return;
     }
-    if ( PurchaseManager.Insatnce.selectedPlayerMeshObject == null) {
-      PurchaseManager.Insatnce.Retry();
+    if ( PurchaseManager.Instance.selectedPlayerMeshObject == null) {
+      PurchaseManager.Instance.Retry();
       return;
     }
     if ( !ignoreResetScore ) {
@@ -114,7 +114,7 @@ public class GameManager : MonoBehaviour {
     ScoreManager.Instance.SaveHighScore();
     ScoreManager.Instance.SetScoreToGameOverUI();
 
-    PurchaseManager.Insatnce.InitCharacters(scrollRectSnap);
+    PurchaseManager.Instance.InitCharacters(scrollRectSnap);
     GlobalData.isInGameOver = false;
     GlobalData.isInGamePlay = false;
     if (FBActionHandler.Instance.IsLoggedIn) {

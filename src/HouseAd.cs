@@ -122,7 +122,7 @@ public sealed class HouseAd : MonoBehaviour
     {
         get { return self.allPerfectFeaturedAdInfo; }
     }
-    public static HouseAdInfo[] allPerfectPreloadedHouseaAd
+    public static HouseAdInfo[] allPerfectPreloadedHouseAd
     {
         get 
         { 

@@ -82,7 +82,7 @@ public class IStoreEvents : MonoBehaviour
             IncentiveService.Instance.CheckToUnlockCharacter();
         }
 
-		PurchaseManager.Insatnce.CheckItems ();
+		PurchaseManager.Instance.CheckItems ();
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public class IStoreEvents : MonoBehaviour
     {
         // Any currency change refreshes the shop balance and re-checks unlocks, because a higher
         // balance can make characters affordable.
-        PurchaseManager.Insatnce.UpdateBalance();
+        PurchaseManager.Instance.UpdateBalance();
         if (IncentiveService.Instance != null)
         {
             IncentiveService.Instance.CheckToUnlockCharacter();

@@ -46,7 +46,7 @@ public class MoreGamesUi : MonoBehaviour {
         {
             for (int i = 0; i < HouseAd.totalPerfectPreloadedHouseAd; i++)
             {
-                CreateItem(HouseAd.allPerfectPreloadedHouseaAd[i].texture, HouseAd.allPerfectPreloadedHouseaAd[i].getUrlBasedOnPlatform);
+                CreateItem(HouseAd.allPerfectPreloadedHouseAd[i].texture, HouseAd.allPerfectPreloadedHouseAd[i].getUrlBasedOnPlatform);
             }
         }
     }

@@ -44,7 +44,7 @@ public class NativeActivity : MonoBehaviour {
 
 	}
 
-	public static void RequestPremission(AndroidPermission permission)
+	public static void RequestPermission(AndroidPermission permission)
 	{
 		using (AndroidJavaClass permissionClass = new AndroidJavaClass (UNITY_PACKAGE_NAME + ".Permission"))
 			permissionClass.CallStatic("requestPermission", GetPermissionString(permission));
@@ -52,9 +52,9 @@ public class NativeActivity : MonoBehaviour {
 
 	// Methods
 	// * * * * * * * * * * * * * * * * * * * * * * * * * * * * * *
-	public static string GetPermissionString(AndroidPermission permittion)
+	public static string GetPermissionString(AndroidPermission permission)
 	{
-		return "android.permission." + permittion.ToString();
+		return "android.permission." + permission.ToString();
 	}
 
 	// Callback from java to unity

@@ -130,9 +130,9 @@ public class Player : MonoBehaviour {
 	}
 
 	public IEnumerator SetPlayer() {
-		PurchaseManager.Insatnce.selectedPlayerMeshObject.transform.parent = playerMeshParent.transform;
-		PurchaseManager.Insatnce.selectedPlayerMeshObject.transform.localRotation = Quaternion.Euler (PV.V_0_0_0);
-		playerMeshObject = PurchaseManager.Insatnce.selectedPlayerMeshObject;
+		PurchaseManager.Instance.selectedPlayerMeshObject.transform.parent = playerMeshParent.transform;
+		PurchaseManager.Instance.selectedPlayerMeshObject.transform.localRotation = Quaternion.Euler (PV.V_0_0_0);
+		playerMeshObject = PurchaseManager.Instance.selectedPlayerMeshObject;
 		yield return StartCoroutine(Actions.MoveTo(playerMeshObject, Vector3.zero, 0.2f));
 		Vector3 size = new Vector3(111.1478f, 111.1478f, 111.1478f);
 		Actions.ZoomTo(this, playerMeshObject, size, 0.2f);

@@ -11,6 +11,6 @@ public class PlayerInfo : MonoBehaviour {
 	// * * * * * * * * * * * * * * * * * * * * * * * * * * * * * *
 	public void Select ()
 	{
-		PurchaseManager.Insatnce.Select(this);
+		PurchaseManager.Instance.Select(this);
 	}
 }

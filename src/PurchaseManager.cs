@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class PurchaseManager : MonoBehaviour {
 	const string LAST_PLAYER_TAG = "p_LastPlayer";
-	public static PurchaseManager Insatnce;
+	public static PurchaseManager Instance;
 	public GameObject[] itemPrefabs;
 	List<int> randomCharacterUniquelist = new List<int>();
 	public GameObject balanceInfoParent, removeAd;
@@ -12,8 +12,8 @@ public class PurchaseManager : MonoBehaviour {
 	int retryCounter;
 
 	void Awake() {
-		if (Insatnce == null)
-			Insatnce = this;
+		if (Instance == null)
+			Instance = this;
 	}
 
 	void Start() {

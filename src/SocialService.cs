@@ -181,7 +181,7 @@ public class SocialService : MonoBehaviour {
 
 	public void Share(string title, string message, bool ignorePermission = false) {
 		if (!ignorePermission && !NativeActivity.IsPermitted(AndroidPermission.WRITE_EXTERNAL_STORAGE)) {
-			NativeActivity.RequestPremission(AndroidPermission.WRITE_EXTERNAL_STORAGE);
+			NativeActivity.RequestPermission(AndroidPermission.WRITE_EXTERNAL_STORAGE);
 		} else {
 			StartCoroutine(Sharing(title, message));
 		}

@@ -172,7 +172,7 @@ public class SocialHouseAdRules : EngineTest {
   public void PreloadedListKeepsEachAdAndFeaturedPickNeverRepeatsTheLast () {
     new GameObject("HouseAd").AddComponent<HouseAd>();
     Assert.Equal(new[] { "game1", "game2", "game3" },
-      HouseAd.allPerfectPreloadedHouseaAd.Select(a => a.getUrlBasedOnPlatform.Replace("https://example.com/android/com.example.", "")));
+      HouseAd.allPerfectPreloadedHouseAd.Select(a => a.getUrlBasedOnPlatform.Replace("https://example.com/android/com.example.", "")));
     HouseAdInfo[] featured = HouseAd.allPerfectPreloadedFeaturedAd;
     Assert.Equal(new[] { 1700000000, 1700100000 }, featured.Select(a => a.updated));
     Assert.All(featured, a => Assert.NotNull(a.featuredAdInfo.texture));

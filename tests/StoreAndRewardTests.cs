@@ -176,7 +176,7 @@ public class StoreCharacterTests : StoreSceneTest {
     Start(Prefs(("soomla.balance.char4", 1), ("soomla.balance.vc", 100)));
     Assert.DoesNotContain("celebrate", Run("click char4 Select", "wait 1"));
     Assert.Equal("100", Balance);
-    Assert.Same(Mesh("char4"), PurchaseManager.Insatnce.selectedPlayerMeshObject);
+    Assert.Same(Mesh("char4"), PurchaseManager.Instance.selectedPlayerMeshObject);
   }
 }
 
