@@ -39,7 +39,7 @@ public class FBEventReceiver : MonoBehaviour {
 		{
 			case FB_EVENTS.LOGIN_SUCCESS:
 
-				IncentiveService.Instance.Give20RubyForFirstTimeFBLogin();
+				IncentiveService.Instance.Give25RubyForFirstTimeFBLogin();
 
 				if(!GlobalData.isInGamePlay)
 					FBActionHandler.Instance.fbParentFriendList.SetActive(true);

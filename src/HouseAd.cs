@@ -310,8 +310,8 @@ public sealed class HouseAd : MonoBehaviour
                     }
                 }
 
-                allHouseAdInfo[housead].url.android = GetAndroidImageUrl(node, housead);
-                allHouseAdInfo[housead].url.ios = GetIosImageUrl(node, housead);
+                allHouseAdInfo[housead].url.android = GetAndroidUrl(node, housead);
+                allHouseAdInfo[housead].url.ios = GetIosUrl(node, housead);
                 allHouseAdInfo[housead].updated = GetUpdateEpoch(node, housead);
             }//end loop totalHouseAdInfo
             
@@ -546,8 +546,8 @@ public sealed class HouseAd : MonoBehaviour
                 allPreloadedHouseAdInfo[i].loadedFromRemote = false;
                 allPreloadedHouseAdInfo[i].texture = aTexture;
                 allPreloadedHouseAdInfo[i].updated = GetUpdateEpoch(node,i);
-                allPreloadedHouseAdInfo[i].url.android = GetAndroidImageUrl(node, i);
-                allPreloadedHouseAdInfo[i].url.ios = GetIosImageUrl(node, i);
+                allPreloadedHouseAdInfo[i].url.android = GetAndroidUrl(node, i);
+                allPreloadedHouseAdInfo[i].url.ios = GetIosUrl(node, i);
                 
                 if (IsFeatured(node,i))
                 {   
@@ -667,11 +667,11 @@ public sealed class HouseAd : MonoBehaviour
     {
         return node[GAMES][index][UPDATED].AsInt;
     }
-    public static string GetAndroidImageUrl(JSONNode node, int index)
+    public static string GetAndroidUrl(JSONNode node, int index)
     {
         return (string) node[GAMES][index][ANDROID_URL];
     }
-    public static string GetIosImageUrl(JSONNode node, int index)
+    public static string GetIosUrl(JSONNode node, int index)
     {
         return (string) node[GAMES][index][IOS_URL];
     }

@@ -118,8 +118,9 @@ public class IStoreEvents : MonoBehaviour
     /// On currency balance changed.
     /// </summary>
     /// <param name="vc">Virtual currency.</param>
-    /// <param name="am">Current ruby amount.</param>
-    void OnCurrencyBalanceChanged(VirtualCurrency vc, int amount, int am)
+    /// <param name="balance">Current ruby amount.</param>
+    /// <param name="amountAdded">The change in rubies.</param>
+    void OnCurrencyBalanceChanged(VirtualCurrency vc, int balance, int amountAdded)
     {
         // Any currency change refreshes the shop balance and re-checks unlocks, because a higher
         // balance can make characters affordable.

@@ -126,7 +126,7 @@ public class IncentiveService : MonoBehaviour
         starParticle.Play();
     }
 
-    public void Give20RubyForFirstTimeFBLogin()
+    public void Give25RubyForFirstTimeFBLogin()
     {
         // GetInt yields 0 for a key never set, so the grant happens once per saved preferences.
         if (PlayerPrefs.GetInt(FB_FIRST_TIME_LOGIN) == 0)

@@ -44,7 +44,7 @@ public class RubyCounter : MonoBehaviour
     /// <summary>
     /// The event arguments are ignored; the balance is always re-read from the store inventory.
     /// </summary>
-    void onCurrencyBalanceChanged(VirtualCurrency vc, int a, int b)
+    void onCurrencyBalanceChanged(VirtualCurrency vc, int balance, int amountAdded)
     {
         rubyText.text = StoreInventory.GetItemBalance ("vc").ToString ();
     }

@@ -47,21 +47,21 @@ public class TransformService : MonoBehaviour
 
     private float magnitude;
     private float shakingSpeed;
-    private float deltaTime;
+    private float progress;
     private System.Action<bool> isDone;
 
     private TRANSFORMS CURRENT_TRANSFORM = TRANSFORMS.MOVE;
 
     void Update()
     {
-        if (deltaTime <= 1)
+        if (progress <= 1)
         {
-            deltaTime += Time.deltaTime / duration;
+            progress += Time.deltaTime / duration;
             Run();
         }
         else
         {
-            deltaTime = 0;
+            progress = 0;
             if (isDone != null)
                 isDone(true);
 
@@ -103,45 +103,44 @@ public class TransformService : MonoBehaviour
     }
     void Move()
     {
-        t.localPosition = Vector3.Lerp(startPosition, targetPosition, deltaTime);
+        t.localPosition = Vector3.Lerp(startPosition, targetPosition, progress);
     }
     void MoveRect()
     {
-        rt.localPosition = Vector3.Lerp(startPosition, targetPosition, deltaTime);
+        rt.localPosition = Vector3.Lerp(startPosition, targetPosition, progress);
     }
     void Rotate()
     {
-        t.localRotation = Quaternion.Slerp(startRotation, targetRotation, deltaTime);
+        t.localRotation = Quaternion.Slerp(startRotation, targetRotation, progress);
     }
     void Fade()
     {
         if (spriteRenderer != null)
-            spriteRenderer.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, deltaTime));
+            spriteRenderer.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, progress));
         else if (particleSystem != null)
-            particleSystem.startColor = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, deltaTime));
+            particleSystem.startColor = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, progress));
         else if (text != null)
-            text.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, deltaTime));
+            text.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, progress));
         else if (image != null)
-            image.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, deltaTime));
+            image.color = new Color(startColor.r, startColor.g, startColor.b, Mathf.Lerp(startColor.a, alpha, progress));
     }
     void Zoom()
     {
-        t.localScale = Vector3.Lerp(startLocalScale, targetLocalScale, deltaTime);
+        t.localScale = Vector3.Lerp(startLocalScale, targetLocalScale, progress);
     }
     void ChangeColor()
     {
         if (spriteRenderer != null)
-            spriteRenderer.color = Color.Lerp(startColor, targetColor, deltaTime);
+            spriteRenderer.color = Color.Lerp(startColor, targetColor, progress);
         else if (particleSystem != null)
-            particleSystem.startColor = Color.Lerp(startColor, targetColor, deltaTime);
+            particleSystem.startColor = Color.Lerp(startColor, targetColor, progress);
         else if (text != null)
-            text.color = Color.Lerp(startColor, targetColor, deltaTime);
+            text.color = Color.Lerp(startColor, targetColor, progress);
         else if (image != null)
-            image.color = Color.Lerp(startColor, targetColor, deltaTime);
+            image.color = Color.Lerp(startColor, targetColor, progress);
     }
     void Shake()
     {
-        float progress = deltaTime;
         float dif = 1 - Mathf.Clamp((2 * progress) - 1, 0, 1);
         float randomIteration = randomStart + (shakingSpeed * progress);
 
@@ -150,7 +149,7 @@ public class TransformService : MonoBehaviour
 
         distX = distX * magnitude * dif;
         distY = distY * magnitude * dif;
-        t.localPosition = Vector3.Lerp(t.localPosition, new Vector3(originalPosition.x + distX, originalPosition.y + distY, originalPosition.z), deltaTime);
+        t.localPosition = Vector3.Lerp(t.localPosition, new Vector3(originalPosition.x + distX, originalPosition.y + distY, originalPosition.z), progress);
     }
 
     #region SHAKE
