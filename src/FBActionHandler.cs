@@ -132,11 +132,11 @@ public class FBActionHandler : MonoBehaviour
 
 				FB.API(objectID+"?fields=object,from", HttpMethod.GET, delegate(IGraphResult graphResult) {
 					if(graphResult.ResultDictionary.ContainsKey("object")){
-						var result1 = graphResult.ResultDictionary["object"] as Dictionary<string, object>;
-						if (result1.ContainsKey("type"))
+						var requestObject = graphResult.ResultDictionary["object"] as Dictionary<string, object>;
+						if (requestObject.ContainsKey("type"))
 						{
 							int starCount = 25;
-							if(result1["id"].ToString()==FacebookManager.giftID)
+							if(requestObject["id"].ToString()==FacebookManager.giftID)
 							{
 								starCount=25;
 							}
@@ -184,7 +184,6 @@ public class FBActionHandler : MonoBehaviour
 		
 		object friendsH;
 		if (result.ResultDictionary.TryGetValue("data", out friendsH)) {
-			var friends = (List<object>)friendsH;
 			FacebookManager.Instance.invitableFriendList = (List<object>)friendsH;
 		}
 	}

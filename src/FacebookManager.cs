@@ -10,7 +10,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using System.Collections.Generic;
 using System;
 using System.Linq;
 using Facebook.Unity;
@@ -568,10 +567,10 @@ public class FacebookManager : MonoBehaviour
 				// The Graph POST takes form fields as strings, so the score is sent as text.
 				scoreDict ["score"] = string.Empty + score;
 
-				FB.API ("/me/scores", HttpMethod.POST, delegate(IGraphResult result1) {
-					if (result1.Error != null) {
+				FB.API ("/me/scores", HttpMethod.POST, delegate(IGraphResult postResult) {
+					if (postResult.Error != null) {
 						FBActionHandler.FireFBEvent (FB_EVENTS.SCORE_SEND_FAILED);
-						Debug.LogError (result1.Error);
+						Debug.LogError (postResult.Error);
 					} else {
 						FBActionHandler.FireFBEvent (FB_EVENTS.SCORE_SEND_SUCCESS);
 					}

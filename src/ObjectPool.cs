@@ -17,7 +17,7 @@ public class ObjectPool : MonoBehaviour
     private void Awake()
     {
         // Only the first instance to wake becomes Get; later instances leave it unchanged.
-        if ((UnityEngine.Object)ObjectPool.Get == (UnityEngine.Object)null)
+        if (ObjectPool.Get == null)
         {
             ObjectPool.Get = this;
         }

@@ -16,10 +16,9 @@ namespace Services.API
         {
             byte[] bytes = texture.EncodeToPNG();
             string text = Convert.ToBase64String(bytes);
-            AndroidJavaClass @class = new AndroidJavaClass("ralvetro.com.nativeshare.NativeShare");
-            using (@class)
+            using (AndroidJavaClass nativeShareClass = new AndroidJavaClass("ralvetro.com.nativeshare.NativeShare"))
             {
-                @class.CallStatic("shareImage", new []{title, message, text});
+                nativeShareClass.CallStatic("shareImage", new []{title, message, text});
             }
         }
     }
