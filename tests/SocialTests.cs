@@ -28,7 +28,7 @@ static class SocialHelp {
   }
 }
 
-// Job: languages, through the scene in this process (the marked button is a sprite, which `show` leaves out).
+// Languages, through the scene in this process (the marked button is a sprite, which `show` leaves out).
 public class SocialLanguageTests : EngineTest {
   static string Mark (string language) {
     return Commands.Find("Canvas/LanguagePanel/" + language + "/BG").GetComponent<Image>().sprite.name;
@@ -71,7 +71,7 @@ public class SocialLocalizeRules : EngineTest {
   }
 }
 
-// Job: stats.
+// Stats.
 public class SocialStatTests {
   [Fact]
   public void PanelCountsTheRoundsPlayed () {
@@ -130,7 +130,7 @@ sealed class SocialGamesServer : IDisposable {
   }
 }
 
-// Job: more games and the featured ad.
+// More games and the featured ad.
 public class SocialMoreGamesTests {
   [Fact]
   public void PanelListsPreloadedAdsThenTheServersAndNextRunReadsDisk () {
@@ -207,7 +207,7 @@ public class SocialHouseAdRules : EngineTest {
   }
 }
 
-// Job: Facebook.
+// Facebook.
 public class SocialFacebookTests {
   static int Rubies (GameProcess game) {
     return int.Parse(game.Text("BalanceInfo/RubyBalance"));
@@ -335,7 +335,7 @@ public class SocialFriendRowRules : EngineTest {
   }
 }
 
-// Job: Play Games.
+// Play Games.
 public class SocialPlayGamesTests {
   [Fact]
   public void SignInLeaderboardAchievementsAndOfflineError () {

@@ -61,7 +61,7 @@ public abstract class StoreSceneTest : EngineTest {
   }
 }
 
-// Job 7 and AdScheme's pacing, through the program as a process (fresh statics each start).
+// Ads and AdScheme's pacing, through the program as a process (fresh statics each start).
 public class StoreAdTests {
   const string Interstitial = "interstitial shown";
 
@@ -105,7 +105,7 @@ public class StoreAdTests {
   }
 }
 
-// Job 7: the ad manager, in this process.
+// The ad manager, in this process.
 public class StoreAdManagerRules : StoreSceneTest {
   [Fact]
   public void EachInterstitialReportsItsCloseAndASecondInitializeKeepsAdsOn () {
@@ -122,7 +122,7 @@ public class StoreAdManagerRules : StoreSceneTest {
   }
 }
 
-// Job 8 and the store's refusal through the game's IStore.
+// Remove-ads purchase and restore, and the store's refusal through the game's IStore.
 public class StoreRemoveAdTests : StoreSceneTest {
   [Fact]
   public void PurchaseIsRefusedAndRestoreFindsNothing () {
@@ -149,7 +149,7 @@ public class StoreRemoveAdTests : StoreSceneTest {
   }
 }
 
-// Job 9 and PurchaseManager's selection.
+// Characters and PurchaseManager's selection.
 public class StoreCharacterTests : StoreSceneTest {
   static GameObject Mesh (string name) { return Commands.Find(name).transform.Find("GameObject").gameObject; }
   static bool Locked (string name) { return Commands.Find(name).GetComponent<PlayerInfo>().locker.activeSelf; }
@@ -180,7 +180,7 @@ public class StoreCharacterTests : StoreSceneTest {
   }
 }
 
-// Job 10 and IncentiveService's choice of offer and its times.
+// Free gifts and IncentiveService's choice of offer and its times.
 public class RewardGiftTests : StoreSceneTest {
   [Fact]
   public void VideoOfferAndFacebookLikeGive25 () {
@@ -230,7 +230,7 @@ public class RewardGiftTests : StoreSceneTest {
   }
 }
 
-// Job 11: the fortune wheel.
+// The fortune wheel.
 public class RewardWheelTests : StoreSceneTest {
   static string WheelBalance { get { return IncentiveWheel.Instance.UIBalance.text; } }
 
@@ -273,7 +273,7 @@ public class RewardWheelTests : StoreSceneTest {
   }
 }
 
-// Job 12: sound, the side bar and the more menu.
+// Sound, the side bar and the more menu.
 public class RewardSoundAndMenuTests : StoreSceneTest {
   [Fact]
   public void SoundOffIsKeptAndMenusOpenAndClose () {
