@@ -15,7 +15,7 @@ public class FBEventReceiver : MonoBehaviour {
 		FBActionHandler.fbEventHandler -= FBEventReceived;	
 	}
 
-	public IEnumerator GiftRecieved(int count)
+	public IEnumerator GiftReceived(int count)
 	{
 		for(int i=0;i<count;i++)
 		{
@@ -120,7 +120,7 @@ public class FBEventReceiver : MonoBehaviour {
 				break;
 
 			case FB_EVENTS.GIFT_RECEIVE_SUCCESS:
-				StartCoroutine(GiftRecieved(25));
+				StartCoroutine(GiftReceived(25));
 				break;
 		}
 	}

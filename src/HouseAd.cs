@@ -53,7 +53,7 @@ public sealed class HouseAd : MonoBehaviour
 
     public const string PRELOADED_JSON_DIRECTORY_NAME = "PreloadedJson";
     public const string PRELOADED_JSON_FILE_NAME = "housead";
-    public const string PRELOADED_JSON_FILE_EXTENTION = ".json";
+    public const string PRELOADED_JSON_FILE_EXTENSION = ".json";
     public const string PRELOADED_HOUSEAD_DIRECTORY_NAME = "PreloadedHouseAd";
     public const string PRELOADED_FEATUREDAD_DIRECTORY_NAME = "PreloadedFeaturedAd";
 

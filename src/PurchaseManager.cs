@@ -90,8 +90,8 @@ public class PurchaseManager : MonoBehaviour {
 		for (int i = 0; i < length; i++) {
 			if (itemPrefabs[i].name == playerName) {
 				Vector3 targetPosition = itemPrefabs[i].transform.localPosition;
-				Vector3 panelPostion = GameManager.Instance.scrollRectSnap.scrollPanel.gameObject.transform.localPosition;
-				position = new Vector3(-targetPosition.x, panelPostion.y, panelPostion.z);
+				Vector3 panelPosition = GameManager.Instance.scrollRectSnap.scrollPanel.gameObject.transform.localPosition;
+				position = new Vector3(-targetPosition.x, panelPosition.y, panelPosition.z);
 
 				StartCoroutine(SettingPlayer(position, (bool isDone) => {
 					isSet(true);
@@ -112,8 +112,8 @@ public class PurchaseManager : MonoBehaviour {
 
 	public void Select(PlayerInfo info) {
 		Vector3 targetPosition = info.gameObject.transform.localPosition;
-		Vector3 panelPostion = GameManager.Instance.scrollRectSnap.scrollPanel.gameObject.transform.localPosition;
-		Vector3 position = new Vector3(-targetPosition.x, panelPostion.y, panelPostion.z);
+		Vector3 panelPosition = GameManager.Instance.scrollRectSnap.scrollPanel.gameObject.transform.localPosition;
+		Vector3 position = new Vector3(-targetPosition.x, panelPosition.y, panelPosition.z);
 
 		StartCoroutine(SettingPlayer(position, (bool isDone) => { }));
 

@@ -37,7 +37,7 @@ public class ScrollRectSnap : MonoBehaviour
     Camera cam;
 
     public GameObject lastSelectedItem;
-    GameObject lastDeselctedItem;
+    GameObject lastDeselectedItem;
 
     /// <summary>
     /// Create sanp scroller 
@@ -178,7 +178,7 @@ public class ScrollRectSnap : MonoBehaviour
                     {
                         if (OnPanelSelect != null)
                         {
-                            lastDeselctedItem = null;
+                            lastDeselectedItem = null;
                             lastSelectedItem = null;
                             OnPanelSelect();
                         }
